@@ -1,0 +1,38 @@
+using Newtonsoft.Json;
+using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using ElriVia.Controls;
+using ElriVia.Models;
+
+namespace ElriVia.Services
+{
+    class ChangePassService
+    {
+        /// <summary>
+        /// Returns true only for a 2xx status. The response body is never read.
+        /// </summary>
+        public async Task<bool> UpdateUserNewPassword(int Customer_ID, bool isChangePass, string password)
+        {
+            HttpClient httpClient = new HttpClient();
+            string api_connect = ConfigConnect.Connect();
+            // Only these three User fields are set. Any others serialize with their default
+            // values.
+            HttpContent content = new StringContent(JsonConvert.SerializeObject(new User
+            {
+                Customer_ID = Customer_ID,
+                IsChangePass = isChangePass,
+                Password = password,
+            }));
+            content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
+            // Uses the login base address from Connect, not the public one.
+            var responseMessages = await httpClient.PostAsync(api_connect + "api/UpdateUserNewPassword", content);
+            if (responseMessages.IsSuccessStatusCode)
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+}

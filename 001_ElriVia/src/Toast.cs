@@ -1,0 +1,10 @@
+namespace ElriVia
+{
+    /// <summary>
+    /// Shows a short message. Each platform supplies the implementation.
+    /// </summary>
+    public interface Toast
+    {
+        void Show(string message);
+    }
+}

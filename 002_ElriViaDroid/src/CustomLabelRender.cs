@@ -1,0 +1,31 @@
+using Android.Graphics;
+using Android.Text;
+using Android.Views;
+using ElriVia.Controls;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace ElriVia.Droid
+{
+    /// <summary>
+    /// Fills each line of the native text view by widening the spaces between words.
+    /// </summary>
+    public class CustomLabelRender : LabelRenderer
+    {
+        public CustomLabelRender(Android.Content.Context context) : base(context)
+        {
+
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Label> e)
+        {
+            base.OnElementChanged(e);
+            // Control can be null until the native view exists.
+            if (Control != null)
+            {
+                Control.JustificationMode = JustificationMode.InterWord;
+            }
+        }
+    }
+}
