@@ -2,7 +2,6 @@ using FluentValidation.Results;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Plugin.Messaging;
-using Plugin.Toast;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
-using ElriVia.Http.HttpClients;
 using Newtonsoft.Json;
 using ElriVia.Models;
 using System.Threading.Tasks;
@@ -20,8 +19,6 @@ using ElriVia.ViewModels;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using Naxam.Controls.Forms;
-using ElriVia.Views.Popups;
-using static ElriVia.ViewModels.TopicsGroupViewModel;
 using static ElriVia.Helpers.AspectRatioContainer;
 using Plugin.Connectivity;
 namespace ElriVia.TabletPublicView

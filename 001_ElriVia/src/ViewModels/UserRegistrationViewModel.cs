@@ -26,7 +26,7 @@ namespace ElriVia.ViewModels
     public class UserRegistrationViewModel : INotifyPropertyChanged
     {
         
-        private readonly IValidator _validator;
+        private readonly IValidator<UserInfo> _validator;
         public ICommand RegisterCommand { get; set; }
 
         private UserChannelService _dataService = new UserChannelService();

@@ -1,10 +1,8 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ElriVia.Constants;
 using ElriVia.Services;
 using ElriVia.ViewModels;
-using ElriVia.Core;
 using ElriVia.Helpers;
 using ElriVia.Models;
 

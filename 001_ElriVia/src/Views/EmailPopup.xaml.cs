@@ -1,4 +1,3 @@
-using FFImageLoading.Work;
 using FluentValidation.Results;
 using Newtonsoft.Json;
 using Plugin.DeviceInfo;

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElriVia.Views
 {
-    [XamlFilePath("Views/LoginPage.xaml")]
     public partial class LoginPage : ContentPage
     {
         /// <summary>
