@@ -8,6 +8,8 @@ namespace ElriVia.TabletPublicView
     {
         private sealed partial class br
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var view = new Grid();
@@ -43,9 +45,8 @@ namespace ElriVia.TabletPublicView
                 Grid.SetRow(view3, 0);
                 view3.FontSize = 26;
                 view3.Margin = new Thickness(10, 20, 0, 0);
-                // A null resource leaves FontFamily null. A resource that is not a string makes
-                // this cast throw.
-                view3.FontFamily = (string)FindResource("NormalFont");
+                // App.xaml's fonts are OnPlatform<string> values.
+                view3.FontFamily = (OnPlatform<string>)FindResource("NormalFont");
                 view3.LineBreakMode = LineBreakMode.TailTruncation;
                 // The ellipsis falls at the end of the third line.
                 view3.MaxLines = 3;
@@ -57,7 +58,7 @@ namespace ElriVia.TabletPublicView
                 Grid.SetRow(view4, 1);
                 view4.FontSize = 20;
                 view4.Margin = new Thickness(10, 0, 0, 10);
-                view4.FontFamily = (string)FindResource("NormalFont");
+                view4.FontFamily = (OnPlatform<string>)FindResource("NormalFont");
                 view4.LineBreakMode = LineBreakMode.WordWrap;
                 view2.Children.Add(view4);
                 view.Children.Add(view2);

@@ -1,16 +1,11 @@
 using FFImageLoading.Forms;
-using ElriVia.Class.ProgramClass;
-using ElriVia.Class.Server;
 using ElriVia.Helpers;
 using ElriVia.Models;
-using ElriVia.PublicView;
-using ElriVia.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ElriVia.TabletPublicView
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePublicTablet : ContentPage
     {
         private DataTemplate CreateNewsItemTemplate()

@@ -4,13 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace ElriVia.TabletPublicView
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class NewsHomePublicTablet : ContentPage
 	{
-		public NewsHomePublicTablet ()
-		{
-			InitializeComponent ();
-		}
 
 		/// <summary>
 		/// Builds one list cell. Its bindings resolve against the item set as the cell's
@@ -90,11 +85,11 @@ namespace ElriVia.TabletPublicView
 
 			object normalFont;
 			// Page resources are checked first, then the application's. If neither defines
-			// NormalFont, the font stays null and the label uses the default font. A non-string
-			// value under that key makes the cast throw.
+			// NormalFont, the font stays null and the label uses the default font. App.xaml's
+			// fonts are OnPlatform<string> values.
 			if (!Resources.TryGetValue ("NormalFont", out normalFont) && Application.Current != null)
 				Application.Current.Resources.TryGetValue ("NormalFont", out normalFont);
-			titleLabel.FontFamily = (string)normalFont;
+			titleLabel.FontFamily = (OnPlatform<string>)normalFont;
 
 			textGrid.Children.Add (titleLabel);
 

@@ -102,12 +102,12 @@ namespace ElriVia.TabletPublicView
                 Grid.SetRow(title, 0);
                 object boldFont;
                 // Page resources are checked before application resources. If neither defines the
-                // key, the platform's default font stays. A value that isn't a string would make
-                // the cast throw.
+                // key, the platform's default font stays. App.xaml's fonts are OnPlatform<string>
+                // values.
                 if (Resources.TryGetValue("BoldRobotoFont", out boldFont)
                     || (Application.Current != null && Application.Current.Resources.TryGetValue("BoldRobotoFont", out boldFont)))
                 {
-                    title.FontFamily = (string)boldFont;
+                    title.FontFamily = (OnPlatform<string>)boldFont;
                 }
 
                 // A single star row lets the title take the full height of the overlay, and the

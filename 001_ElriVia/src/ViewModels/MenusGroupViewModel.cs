@@ -30,6 +30,16 @@ namespace ElriVia.ViewModels
             RefreshItemsCommand = new Command<MenuViewModel>((MenuViewModel item) => ExecuteRefreshItemsCommand(item));
         }
 
+        bool isEmpty;
+        /// <summary>
+        /// Set when the menu could not be built from its data.
+        /// </summary>
+        public bool IsEmpty
+        {
+            get => isEmpty;
+            set => SetProperty(ref isEmpty, value);
+        }
+
         MenuViewModel _menuVM;
         /// <summary>
         /// Handles a tap on a group. Tapping the group already remembered in _menuVM toggles it and

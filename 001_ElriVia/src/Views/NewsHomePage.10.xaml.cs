@@ -1,12 +1,10 @@
 using System;
-using ElriVia.Services.Components.NewsComponent;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ElriVia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePage : ContentPage
     {
         public void Reapter_Tapped(object sender, EventArgs e)
@@ -15,7 +13,12 @@ namespace ElriVia.Views
             // CommandParameter.
             var tappedGestureRecognizer = (TapGestureRecognizer)((View)sender).GestureRecognizers[0];
 
-            DisplayAlert("TappedRow", tappedGestureRecognizer.CommandParameter.ToString(), "Ok");
+            Navigation.PushAsync(new PagePublic.DetailHomePage(tappedGestureRecognizer.CommandParameter.ToString()));
         }
+
+        // The topic and ad slides open their HomeUrl outside the app, as on the public home.
+        void TapGestureRecognizer_Topic(object sender, EventArgs e) => Launcher.OpenAsync(((TappedEventArgs)e).Parameter.ToString());
+
+        void TapGestureRecognizer_ADV(object sender, EventArgs e) => Launcher.OpenAsync(((TappedEventArgs)e).Parameter.ToString());
     }
 }

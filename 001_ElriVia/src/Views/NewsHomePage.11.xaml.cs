@@ -1,12 +1,10 @@
 using System.Linq;
-using ElriVia.Model;
 using ElriVia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ElriVia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePage : ContentPage
     {
         private DataTemplate CreateAdvertisementTemplate()

@@ -1,6 +1,4 @@
 using FFImageLoading.Forms;
-using ElriVia.Model;
-using ElriVia.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -11,7 +9,7 @@ namespace ElriVia.Views
 		/// <summary>
 		/// Builds a fresh view tree on every call, so no views are shared between cells.
 		/// </summary>
-		private ViewCell CreateNewsItemCell()
+		private ViewCell CreateRelatedItemCell()
 		{
 			// Looked up once and shared by both labels; null leaves the platform default font.
 			var normalFont = FindFontResource("NormalFont");

@@ -5,7 +5,6 @@ using ElriVia.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Extended;
-using ElriVia.API;
 using Rg.Plugins.Popup.Services;
 using FFImageLoading.Forms;
 
@@ -33,12 +32,12 @@ namespace ElriVia.Views
             {
                 object font;
                 // Page resources win over application resources; if neither defines "NormalFont",
-                // null leaves the platform default font. The resource must be a string or the cast
-                // throws.
+                // null leaves the platform default font. App.xaml's fonts are OnPlatform<string>
+                // values.
                 if (root != null && root.Resources != null && root.Resources.TryGetValue("NormalFont", out font))
-                    return (string)font;
+                    return (OnPlatform<string>)font;
                 if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue("NormalFont", out font))
-                    return (string)font;
+                    return (OnPlatform<string>)font;
                 return null;
             }
 

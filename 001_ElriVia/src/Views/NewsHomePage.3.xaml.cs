@@ -1,19 +1,10 @@
 using FFImageLoading.Forms;
 using FluentValidation.Results;
-using Naxam.TopTabbedPage.Forms;
 using Plugin.Connectivity.Abstractions;
 using Plugin.Settings;
-using Plugin.Toast;
-using ElriVia.Common;
-using ElriVia.Common.Enums;
-using ElriVia.Common.Events;
-using ElriVia.Common.Extensions;
-using ElriVia.Common.Resx;
 using ElriVia.Helpers;
-using ElriVia.Interface;
 using ElriVia.Models;
 using ElriVia.Services;
-using ElriVia.Services.Interfaces;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -21,8 +12,6 @@ using static Xamarin.Forms.DataTemplate;
 
 namespace ElriVia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/NewsHomePage.xaml")]
     public partial class NewsHomePage : ContentPage
     {
         private DataTemplate CreateTopicItemTemplate()

@@ -1,16 +1,12 @@
 namespace ElriVia.Views
 {
 	using Helpers;
-	using Comons;
 	using FFImageLoading.Forms;
-	using ModelDataFake;
 	using Models;
 	using Newtonsoft.Json;
 	using Plugin.Connectivity;
 	using Plugin.Connectivity.Abstractions;
 	using Rg.Plugins.Popup.Services;
-	using ElriVia.Views.Convert;
-	using ElriVia.Views.TemplateDataSouce;
 	using Xamarin.Essentials;
 	using Xamarin.Forms;
 	using Xamarin.Forms.Extended;

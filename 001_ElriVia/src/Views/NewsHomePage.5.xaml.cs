@@ -1,29 +1,21 @@
-using FFImageLoading;
 using FFImageLoading.Forms;
 using ElriVia.Helpers;
 using Xamarin.Forms;
-using static ElriVia.Helpers.Helper;
 using Xamarin.Forms.Xaml;
 
 namespace ElriVia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePage : ContentPage
     {
         int itemIndex;
         int Id;
         public string pageName;
 
-        public NewsHomePage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the template for one row. Its bindings resolve against the row's item:
         /// ThumbImageUrl, Title, VideoUrl and HomeUrl.
         /// </summary>
-        ViewCell CreateNewsItemCell()
+        ViewCell CreateVideoItemCell()
         {
             var mainGrid = new Grid
             {
@@ -88,7 +80,7 @@ namespace ElriVia.Views
                 TextColor = Color.Black,
                 FontSize = 17,
                 Margin = new Thickness(10, 0, 0, 0),
-                FontFamily = (string)Application.Current.Resources["NormalFont"],
+                FontFamily = (OnPlatform<string>)Application.Current.Resources["NormalFont"],
                 LineBreakMode = LineBreakMode.TailTruncation,
                 MaxLines = 4
             };
@@ -129,10 +121,8 @@ namespace ElriVia.Views
                 // HomeUrl is read by name through reflection, so every bound item type needs a
                 // public HomeUrl property. Otherwise GetProperty returns null and the call throws.
                 var image = obj.GetType().GetProperty("HomeUrl").GetValue(obj, null);
-                // Only the part of HomeUrl from the first "Video" onward is passed on. If HomeUrl
-                // has no "Video", IndexOf returns -1 and Substring throws
-                // ArgumentOutOfRangeException.
-                SelecteNewsLoadPage(image.ToString().Substring(image.ToString().IndexOf("Video")));
+                // The video plays on its own page, as on the public home.
+                Navigation.PushAsync(new ViewsNews.PlayVideoPage(new Xam.Forms.VideoPlayer.UriVideoSource { Uri = image.ToString() }));
             }
         }
     }

@@ -4,7 +4,7 @@ namespace ElriVia.Views
 {
     public partial class NewsHomePage : ContentPage
     {
-        DataTemplate CreateNewsItemTemplate()
+        DataTemplate CreateNewsItemTemplateFromAppFont()
         {
             // The factory runs once for every cell the list creates, so each row gets its own
             // recognizer and views, and the bindings resolve against that row's article.
@@ -36,7 +36,7 @@ namespace ElriVia.Views
                     TextColor = new Xamarin.Forms.Color(0, 0, 0, 1),
                     FontSize = 17,
                     Margin = new Thickness(10, 4, 0, 0),
-                    FontFamily = (string)Application.Current.Resources["NormalFont"],
+                    FontFamily = (OnPlatform<string>)Application.Current.Resources["NormalFont"],
                     LineBreakMode = LineBreakMode.TailTruncation,
                     MaxLines = 3
                 };
@@ -48,7 +48,7 @@ namespace ElriVia.Views
                     TextColor = Xamarin.Forms.Color.Gray,
                     FontSize = 12,
                     Margin = new Thickness(10, 0, 0, 0),
-                    FontFamily = (string)Application.Current.Resources["NormalFont"],
+                    FontFamily = (OnPlatform<string>)Application.Current.Resources["NormalFont"],
                     LineBreakMode = LineBreakMode.WordWrap
                 };
                 dateLabel.SetBinding(Label.TextProperty, new Binding("DatePublish"));

@@ -1,19 +1,11 @@
-using FFImageLoading;
 using FFImageLoading.Forms;
-using BELVIVAN.Infrastructure.Core;
-using BELVIVAN.Infrastructure.ViewModels;
 using Plugin.Connectivity;
-using ElriVia.Commons;
-using ElriVia.CustomRenderer;
-using ElriVia.Utils;
-using ElriVia.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 
 namespace ElriVia.Views
 {	
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class NewsHomePage : ContentPage
 	{		
 
@@ -83,7 +75,7 @@ namespace ElriVia.Views
                     TextColor = new Color(0, 0, 0, 1),
                     Margin = new Thickness(10, 4, 0, 0),
                     FontSize = 17,
-                    FontFamily = (string)Application.Current.Resources["NormalFont"],
+                    FontFamily = (OnPlatform<string>)Application.Current.Resources["NormalFont"],
                     LineBreakMode = LineBreakMode.TailTruncation,
                     MaxLines = 3
                 };
@@ -98,7 +90,7 @@ namespace ElriVia.Views
                     TextColor = Color.Gray,
                     Margin = new Thickness(10, 0, 0, 0),
                     FontSize = 12,
-                    FontFamily = (string)Application.Current.Resources["NormalFont"],
+                    FontFamily = (OnPlatform<string>)Application.Current.Resources["NormalFont"],
                     LineBreakMode = LineBreakMode.WordWrap
                 };
                 //=================================Ngày up =================================

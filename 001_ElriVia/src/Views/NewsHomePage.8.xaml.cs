@@ -1,12 +1,10 @@
 using FFImageLoading.Forms;
-using ElriVia.Effects;
 using ElriVia.Helpers;
 using ElriVia.Models;
 using ElriVia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace ElriVia.Views {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePage : ContentPage {
         private ViewCell CreateNewsItemCell() {
             var outerStack = new StackLayout {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ElriVia.Models;
-using static ElriVia.Views.SplashScreenPage;
 using System.Collections.ObjectModel;
 using FFImageLoading.Forms;
 
@@ -10,16 +9,8 @@ namespace ElriVia.Views
     public partial class NewsHomePage : ContentPage
     {
         public TapGestureRecognizer _tapGestureRecognizer;
-        public class mynews
-        {
-            public mynews()
-            {
 
-            }
-            public ObservableCollection<ItemEsport> ItemNews { get; set; }
-        }
-
-        private DataTemplate CreateNewsItemTemplate()
+        private DataTemplate CreateNewsItemTemplateFromStaticResource()
         {
             // The factory runs for every cell the list creates, so each row gets its own controls,
             // recognizer and handler subscription.
@@ -70,7 +61,7 @@ namespace ElriVia.Views
                     TextColor = Color.Black,
                     FontSize = 17,
                     Margin = new Thickness(10, 4, 0, 0),
-                    FontFamily = (string)FindStaticResource("NormalFont"),
+                    FontFamily = (OnPlatform<string>)FindStaticResource("NormalFont"),
                     LineBreakMode = LineBreakMode.TailTruncation,
                     MaxLines = 3
                 };
@@ -83,7 +74,7 @@ namespace ElriVia.Views
                     TextColor = Color.Gray,
                     FontSize = 12,
                     Margin = new Thickness(10, 0, 0, 0),
-                    FontFamily = (string)FindStaticResource("NormalFont"),
+                    FontFamily = (OnPlatform<string>)FindStaticResource("NormalFont"),
                     LineBreakMode = LineBreakMode.WordWrap
                 };
                 dateLabel.SetBinding(Label.TextProperty, "DatePublish");
@@ -110,18 +101,5 @@ namespace ElriVia.Views
             });
         }
 
-        /// <summary>
-        /// The page's own resources take precedence over the application's. A missing key returns
-        /// null, so the font cast below yields a null FontFamily.
-        /// </summary>
-        private object FindStaticResource(string key)
-        {
-            object value;
-            if (Resources != null && Resources.TryGetValue(key, out value))
-                return value;
-            if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
-            return null;
-        }
     }
 }

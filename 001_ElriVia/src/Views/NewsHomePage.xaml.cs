@@ -1,14 +1,12 @@
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ElriVia.Api;
-using ElriVia.Models.Home;
 using ElriVia.Helpers;
 using FFImageLoading.Forms;
-using ElriVia.Controllers;
+using ElriVia.Models;
 using Newtonsoft.Json;
 using System.Net.Http;
-using Plugin.Toast;
 
 
 namespace ElriVia.Views
@@ -19,14 +17,26 @@ namespace ElriVia.Views
         public NewsHomePage ()
 		{
 			InitializeComponent();
-			BackgroundColor = Styles.GrayColor;
+			BackgroundColor = Color.FromHex("#EEEEEE");
+            Title = "TIN THỜI SỰ ";
+            LoadData();
+        }
+
+        /// <summary>
+        /// Lists the news of the public category groups (GroupID below 99) in their Sort order,
+        /// from the public home's 40-minute cache.
+        /// </summary>
+        async void LoadData()
+        {
+            var groups = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(false);
+            LoadNewsHomeView.ItemsSource = groups.Where(g => g.GroupID < 99).OrderBy(g => g.Sort).SelectMany(g => g._ListNews).ToList();
         }
 
         void TapGestureRecognizer_HotNews(object sender, EventArgs e)
         {
-            var item = (ListNews)(((ViewCell)(((StackLayout)(((TapGestureRecognizer)sender).Parent)).Parent)).Parent);
+            var item = ((BindableObject)sender).BindingContext as ListNews;
             if (item != null)
-                ScreenController.GotoDetailNews(item.ID);
+                Navigation.PushAsync(new PagePublic.DetailHomePage(item.ID.ToString()));
         }
 
         DataTemplate CreateHotNewsTemplate()
@@ -66,7 +76,7 @@ namespace ElriVia.Views
                 // has the key, font stays null and the label keeps its default font.
                 if (!Resources.TryGetValue("BoldRobotoFont", out font))
                     Application.Current.Resources.TryGetValue("BoldRobotoFont", out font);
-                title.FontFamily = (string)font;
+                title.FontFamily = (OnPlatform<string>)font;
 
                 var grid = new Grid();
                 grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });

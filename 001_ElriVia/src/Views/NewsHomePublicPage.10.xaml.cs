@@ -1,7 +1,5 @@
 using FFImageLoading.Forms;
-using MediaManager;
 using ElriVia.Helpers;
-using ElriVia.Model;
 using ElriVia.Services;
 using ElriVia.ViewModels;
 using ElriVia.Views;
@@ -10,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ElriVia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePublicPage : ContentPage
     {
         private sealed partial class cp
@@ -70,7 +67,7 @@ namespace ElriVia.Views
                     TextColor = Color.Black,
                     FontSize = 17,
                     Margin = new Thickness(10, 4, 0, 0),
-                    FontFamily = (string)FindResource("NormalFont"),
+                    FontFamily = (OnPlatform<string>)FindResource("NormalFont"),
                     LineBreakMode = LineBreakMode.TailTruncation,
                     MaxLines = 3
                 };
@@ -83,7 +80,7 @@ namespace ElriVia.Views
                     TextColor = Color.Gray,
                     FontSize = 12,
                     Margin = new Thickness(10, 0, 0, 0),
-                    FontFamily = (string)FindResource("NormalFont"),
+                    FontFamily = (OnPlatform<string>)FindResource("NormalFont"),
                     LineBreakMode = LineBreakMode.WordWrap
                 };
                 dateLabel.SetBinding(Label.TextProperty, "PublishDate");
@@ -113,7 +110,8 @@ namespace ElriVia.Views
                     }
                 }
                 // The ResourceDictionary indexer throws KeyNotFoundException when the key is
-                // absent, so "NormalFont" must exist somewhere. Callers cast the result to string.
+                // absent, so "NormalFont" must exist somewhere. App.xaml's fonts are OnPlatform<string>
+                // values, which callers cast to that type.
                 return Application.Current.Resources[key];
             }
         }

@@ -5,15 +5,12 @@ using Xamarin.Forms.Extended;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
 using ElriVia.Services;
-using Helpers.Constants;
 using System.Net.Http;
 using Newtonsoft.Json;
 using ElriVia.Models;
-using Plugin.Toast;
 
 namespace ElriVia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePublicPage : ContentPage
     {
         private DataTemplate CreateNewsItemTemplate()
@@ -109,14 +106,14 @@ namespace ElriVia.Views
 
         /// <summary>
         /// Page resources win over application ones. A missing key gives null, which leaves the
-        /// default font, but a non-string value throws on the cast.
+        /// default font. App.xaml's fonts are OnPlatform<string> values.
         /// </summary>
         private string FindFontResource(string key)
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
-                return (string)value;
+                return (OnPlatform<string>)value;
             if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return (string)value;
+                return (OnPlatform<string>)value;
             return null;
         }
     }

@@ -3,16 +3,13 @@ using Plugin.Connectivity;
 using System.Linq;
 using System.Web;
 using FFImageLoading.Forms;
-using ElriVia.Control;
 using ElriVia.Helpers;
-using ElriVia.Models.Scr;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Xaml.Internals;
 
 namespace ElriVia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePublicPage : ContentPage
     {
         private DataTemplate CreateVideoItemTemplate()
@@ -96,13 +93,12 @@ namespace ElriVia.Views
                 Grid.SetRow(titleLabel, 0);
 
                 // Page resources are checked before application resources; if neither has the key,
-                // the label keeps its default font. The cast throws if the resource is not a
-                // string.
+                // the label keeps its default font. App.xaml's fonts are OnPlatform<string> values.
                 object normalFont;
                 if (Resources.TryGetValue("NormalFont", out normalFont)
                     || (Application.Current != null && Application.Current.Resources.TryGetValue("NormalFont", out normalFont)))
                 {
-                    titleLabel.FontFamily = (string)normalFont;
+                    titleLabel.FontFamily = (OnPlatform<string>)normalFont;
                 }
 
                 infoGrid.Children.Add(titleLabel);

@@ -54,10 +54,10 @@ titleLabel.VerticalTextAlignment = global::Xamarin.Forms.TextAlignment.Center;
 global::Xamarin.Forms.Grid.SetRow(titleLabel, 0);
 object boldFont;
 // Page resources win; otherwise the app-wide value is used, and that indexer throws if neither
-// defines "BoldRobotoFont". The cast also throws if the resource isn't a string.
+// defines "BoldRobotoFont". App.xaml's fonts are OnPlatform<string> values.
 if (!root.Resources.TryGetValue("BoldRobotoFont", out boldFont))
 boldFont = global::Xamarin.Forms.Application.Current.Resources["BoldRobotoFont"];
-titleLabel.FontFamily = (string)boldFont;
+titleLabel.FontFamily = (global::Xamarin.Forms.OnPlatform<string>)boldFont;
 
 titleGrid.Children.Add(titleLabel);
 titleStack.Children.Add(titleGrid);
@@ -66,7 +66,7 @@ itemLayout.Children.Add(topicLayout);
 return itemLayout;
 }
 }
-private sealed partial class cg {
+private sealed partial class cf {
 internal object[] parentValues;
 internal NewsHomePublicPage root;
 }

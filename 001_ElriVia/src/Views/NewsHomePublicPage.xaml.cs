@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ElriVia.Models;
-using FFImageLoading;
 using FFImageLoading.Forms;
 using Plugin.Connectivity;
 using Newtonsoft.Json;
@@ -37,6 +36,13 @@ namespace ElriVia.Views
         public NewsHomePublicPage()
         {
             InitializeComponent();
+            carouselView.ItemTemplate = CreateHotNewsTemplate();
+            carouselView_Topic.ItemTemplate = new DataTemplate(() => new cf { root = this }.LoadDataTemplate());
+            ViewADS.ItemTemplate = new DataTemplate(() => new co { root = this }.LoadDataTemplate());
+            NewsList.ItemTemplate = new DataTemplate(() => new cp { root = this, parentValues = new object[] { this } }.LoadDataTemplate());
+            foreach (var rpt in new[] { rpt1, rpt2, rpt3, rpt4, rpt5, rpt6, rpt7, rpt8 })
+                rpt.ItemTemplate = CreateNewsItemTemplate();
+            rpt9.ItemTemplate = CreateVideoItemTemplate();
 
             Title = "TIN THỜI SỰ ";
 
@@ -49,7 +55,7 @@ namespace ElriVia.Views
         {
             // Cleared first so that reloading does not duplicate menu entries.
             _menupublic.Clear();
-            _data = await GetItemsAnotherAsync(isrefresh);
+            _data = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(isrefresh);
 
             for (int i = 0; i < _data.Count(); i++)
             {
@@ -234,8 +240,8 @@ namespace ElriVia.Views
             {
                 SlidePosition++;
                 // Wraps after the last slide. With hot = 5, the positions are 0, 1, 2, 3, 4, then
-                // 0 again.
-                if (SlidePosition == hot)
+                // 0 again; with no slides, or fewer after a refresh, it goes back to 0.
+                if (SlidePosition >= hot)
                 {
                     SlidePosition = 0;
                 }
@@ -250,7 +256,7 @@ namespace ElriVia.Views
                 Device.StartTimer(TimeSpan.FromSeconds(6), () =>
                 {
                     SlideTopic++;
-                    if (SlideTopic == _topic)
+                    if (SlideTopic >= _topic)
                     {
                         SlideTopic = 0;
                     }
@@ -295,97 +301,6 @@ namespace ElriVia.Views
             NewsList.EndRefresh();
         }
 
-        /// <summary>
-        /// Cache rule: a refresh always fetches from the service and replaces the stored copy.
-        /// Otherwise the stored copy is used if it is at most 40 minutes old, and a fresh fetch
-        /// happens if there is no copy or it is older. Only the first stored row is read. The raw
-        /// JSON text is stored, not the parsed objects.
-        /// </summary>
-        public async Task<List<AllGroupNewsModel>> GetItemsAnotherAsync(bool isrefresh)
-        {
-            if (isrefresh)
-            {
-                string urlsend = ConfigConnect.PublicConnect();
-                var client = new HttpClient();
-                var uri = urlsend + "ApiPublic/GetListAllNewsPublic";
-                client.BaseAddress = new Uri(uri);
-                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                HttpResponseMessage res = await client.GetAsync(uri);
-                string result = res.Content.ReadAsStringAsync().Result.ToString();
-                List<AllGroupNewsModel> postItems = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(result);
-                _data = postItems;
-                // The old row is deleted before saving, so at most one copy is kept. If the
-                // response body is blank, nothing is saved, the cache stays empty, and the next
-                // load goes to the service again.
-                await App.Database.DeleteNewsAsync();
-                var mioData = new BELVILORData();
-                mioData.Date = DateTime.Now;
-                mioData.Text = result;
-                if (!string.IsNullOrWhiteSpace(mioData.Text))
-                {
-                    await App.Database.SaveNewsAsync(mioData);
-                }
-            }
-            else
-            {
-                var bt = await App.Database.GetNewsAsync();
-                if (bt.Count == 0)
-                {
-                    string urlsend = ConfigConnect.PublicConnect();
-                    var client = new HttpClient();
-                    var uri = urlsend + "ApiPublic/GetListAllNewsPublic";
-                    client.BaseAddress = new Uri(uri);
-                    client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                    HttpResponseMessage res = await client.GetAsync(uri);
-                    string result = res.Content.ReadAsStringAsync().Result.ToString();
-                    List<AllGroupNewsModel> postItems = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(result);
-                    _data = postItems;
-                    var mioData = new BELVILORData();
-                    mioData.Date = DateTime.Now;
-                    mioData.Text = result;
-                    if (!string.IsNullOrWhiteSpace(mioData.Text))
-                    {
-                        await App.Database.SaveNewsAsync(mioData);
-                    }
-                }
-                else
-                {
-                    // Age is measured in local time against the save time. For example, saved at
-                    // 10:00 and read at 10:41 gives 41 > 40, so it refetches. At exactly 40
-                    // minutes the cached copy is still used.
-                    TimeSpan time = DateTime.Now - bt[0].Date;
-                    if (time.TotalMinutes > (40))
-                    {
-                        string urlsend = ConfigConnect.PublicConnect();
-                        var client = new HttpClient();
-                        var uri = urlsend + "ApiPublic/GetListAllNewsPublic";
-                        client.BaseAddress = new Uri(uri);
-                        client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                        HttpResponseMessage res = await client.GetAsync(uri);
-                        string result = res.Content.ReadAsStringAsync().Result.ToString();
-                        List<AllGroupNewsModel> postItems = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(result);
-                        _data = postItems;
-                        await App.Database.DeleteNewsAsync();
-                        var mioData = new BELVILORData();
-                        mioData.Date = DateTime.Now;
-                        mioData.Text = result;
-                        if (!string.IsNullOrWhiteSpace(mioData.Text))
-                        {
-                            await App.Database.SaveNewsAsync(mioData);
-                        }
-                    }
-                    else
-                    {
-                        // The stored text is parsed again on every cached load.
-                        List<AllGroupNewsModel> postItems = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(bt[0].Text);
-                        _data = postItems;
-                    }
-
-                }
-            }
-            return _data.ToList();
-        }
-
         async void TapGestureRecognizer_HotNews(object sender, EventArgs e)
         {
             if (!CrossConnectivity.Current.IsConnected)
@@ -408,7 +323,7 @@ namespace ElriVia.Views
             else
             {
                 var temp = ((TappedEventArgs)e).Parameter.ToString();
-                temp.Split(',');
+                await Navigation.PushAsync(new ViewsNews.PlayVideoPage(new Xam.Forms.VideoPlayer.UriVideoSource { Uri = temp }));
             }
 
         }
@@ -421,7 +336,7 @@ namespace ElriVia.Views
             else
             {
                 var temp = ((TappedEventArgs)e).Parameter.ToString();
-                temp.Split(':');
+                await Xamarin.Essentials.Launcher.OpenAsync(temp);
             }
         }
 

@@ -8,13 +8,9 @@ using FFImageLoading.Forms;
 using ElriVia.Models;
 using System.Timers;
 using Xamarin.Forms.Xaml;
-using ElriVia.Languages;
-using ElriVia.Views.PageUser;
-using ElriVia.Views.PageNew;
 using ElriVia.Helpers;
 namespace ElriVia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePublicPage : ContentPage
     {
         private DataTemplate CreateHotNewsTemplate()
@@ -32,7 +28,7 @@ namespace ElriVia.Views
                     Aspect = Aspect.AspectFill,
                     StyleId = "_image"
                 };
-                scope.RegisterName("_image", image);
+                ((Xamarin.Forms.Internals.INameScope)scope).RegisterName("_image", image);
                 image.SetBinding(CachedImage.SourceProperty, "ThumbImageUrl");
                 AbsoluteLayout.SetLayoutFlags(image, AbsoluteLayoutFlags.All);
                 // With all proportional flags, a width and height of 1 fill the container, so the
@@ -51,7 +47,7 @@ namespace ElriVia.Views
                     BackgroundColor = new Color(0, 0, 0, 0.4),
                     StyleId = "ViewControls"
                 };
-                scope.RegisterName("ViewControls", viewControls);
+                ((Xamarin.Forms.Internals.INameScope)scope).RegisterName("ViewControls", viewControls);
                 // A proportional y of 1 pins the band to the bottom, where it covers the lowest
                 // 35% of the image.
                 AbsoluteLayout.SetLayoutBounds(viewControls, new Rectangle(1, 1, 1, 0.35));
@@ -84,12 +80,12 @@ namespace ElriVia.Views
                 title.SetBinding(Label.TextProperty, "Title");
                 Grid.SetRow(title, 0);
                 object font;
-                // The page's own resources are checked first, then the application's. The cast
-                // requires a string value.
+                // The page's own resources are checked first, then the application's, whose fonts
+                // are OnPlatform<string> values.
                 if (Resources != null && Resources.TryGetValue("BoldRobotoFont", out font))
-                    title.FontFamily = (string)font;
+                    title.FontFamily = (OnPlatform<string>)font;
                 else
-                    title.FontFamily = (string)Application.Current.Resources["BoldRobotoFont"];
+                    title.FontFamily = (OnPlatform<string>)Application.Current.Resources["BoldRobotoFont"];
 
                 grid.Children.Add(title);
                 stack.Children.Add(grid);
