@@ -8,20 +8,29 @@ namespace ElriVia.Controls
     class ConfigConnect
     {
         /// <summary>
+        /// A base URL such as http://127.0.0.1:5080/ in the environment variable ELRIVIA_SERVER
+        /// points the app at another server (the stand-in in stubs/ElriViaServer).
+        /// </summary>
+        static string Server => Environment.GetEnvironmentVariable("ELRIVIA_SERVER");
+
+        /// <summary>
         /// Base URL for the account endpoints. It ends with a slash, and callers append "api/...".
         /// </summary>
         public static string Connect()
         {
+                if (Server != null) return Server + "ApiTtkMobile/";
                 return "https://cms.example/ApiTtkMobile/";
         }
 
         public static string PublicConnect()
         {
+            if (Server != null) return Server + "BELVILORApiPublic/api/";
             return "https://cms.example/BELVILORApiPublic/api/";
         }
 
         public static string LinkImage()
         {
+            if (Server != null) return Server + "images/";
             return "https://images.example/";
         }
 
