@@ -17,6 +17,8 @@ namespace ElriViaHost
         static readonly OutputLog Log = new(Console.Out);
         static Host current;
         static int httpInFlight;
+        static readonly System.Reflection.PropertyInfo PlatformEnabled = typeof(VisualElement).GetProperty(
+            "IsPlatformEnabled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
 
         readonly List<object> _dialogs = new();
         readonly HashSet<Page> _appeared = new();
@@ -72,6 +74,9 @@ namespace ElriViaHost
             while (watch.ElapsedMilliseconds < timeoutMilliseconds && !(Volatile.Read(ref httpInFlight) == 0 && Ui.IdleFor(quietMilliseconds)))
                 Thread.Sleep(50);
         }
+
+        /// <summary>Runs code on the app's UI thread, as the app's own code runs.</summary>
+        public T Invoke<T>(Func<T> func) => Ui.Invoke(func);
 
         public string Show() => Ui.Invoke(() => Screen.Render(App, TopDialog, PopupNavigation.Instance.PopupStack));
 
@@ -187,7 +192,11 @@ namespace ElriViaHost
                 gone.SendDisappearing();
             }
             foreach (var page in visible.Where(p => _appeared.Add(p)).ToList())
+            {
+                // The platform marks each page it shows as ready; alerts wait for that.
+                PlatformEnabled.SetValue(page, true);
                 page.SendAppearing();
+            }
         }
 
         /// <summary>Counts the app's HTTP requests under way, so Settle can wait for their answers.</summary>

@@ -17,9 +17,12 @@ namespace Plugin.Connectivity
     {
         public static IConnectivity Current { get; } = new MachineConnectivity();
 
+        /// <summary>Set by a test to play a device whose network is off; the machine's state otherwise.</summary>
+        public static bool Offline { get; set; }
+
         class MachineConnectivity : IConnectivity
         {
-            public bool IsConnected => NetworkInterface.GetIsNetworkAvailable();
+            public bool IsConnected => !Offline && NetworkInterface.GetIsNetworkAvailable();
         }
     }
 }
