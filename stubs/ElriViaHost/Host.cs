@@ -129,7 +129,7 @@ namespace ElriViaHost
                     Ui.Invoke(Back);
                     break;
                 case "drawer":
-                    Ui.Invoke(() => Screen.ToggleDrawer(App.MainPage));
+                    Ui.Invoke(() => Screen.OpenDrawer(App.MainPage));
                     break;
                 default:
                     return $"unknown command: {command}\n";

@@ -141,6 +141,9 @@ namespace ElriViaHost
                 case Button button:
                     Line(depth, $"[{Number(button)}] button: {button.Text ?? Source(button.ImageSource)}");
                     break;
+                case ImageButton imageButton:
+                    Line(depth, $"[{Number(imageButton)}] button: {Source(imageButton.Source)}");
+                    break;
                 case Image image:
                     if (!string.IsNullOrEmpty(Source(image.Source)))
                         Line(depth, $"image: {Source(image.Source)}");
@@ -242,6 +245,9 @@ namespace ElriViaHost
                 case ("tap", Button button):
                     ((IButtonController)button).SendClicked();
                     break;
+                case ("tap", ImageButton imageButton):
+                    ((IButtonController)imageButton).SendClicked();
+                    break;
                 case ("tap", ToolbarItem item):
                     ((IMenuItemController)item).Activate();
                     break;
@@ -299,12 +305,12 @@ namespace ElriViaHost
             }
         }
 
-        public int ToggleDrawer(Page page)
+        public int OpenDrawer(Page page)
         {
             switch (page)
             {
-                case NavigationPage navigation: return ToggleDrawer(navigation.CurrentPage);
-                case MasterDetailPage drawer: drawer.IsPresented = !drawer.IsPresented; return 0;
+                case NavigationPage navigation: return OpenDrawer(navigation.CurrentPage);
+                case MasterDetailPage drawer: drawer.IsPresented = true; return 0;
                 default: throw new InvalidOperationException("This screen has no drawer");
             }
         }

@@ -43,11 +43,15 @@ namespace Xamarin.Essentials
         }
     }
 
-    public class ShareTextRequest
+    public class ShareRequestBase
+    {
+        public string Title { get; set; }
+    }
+
+    public class ShareTextRequest : ShareRequestBase
     {
         public string Text { get; set; }
         public string Uri { get; set; }
-        public string Title { get; set; }
     }
 
     public static class Share

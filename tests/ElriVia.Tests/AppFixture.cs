@@ -93,7 +93,13 @@ namespace ElriVia.Tests
                 DataFolder = Directory.CreateTempSubdirectory("elrivia").FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
             Environment.SetEnvironmentVariable("ELRIVIA_SERVER", server ?? Server.Url);
-            return Host.Start(tablet);
+            var host = Host.Start(tablet);
+            // A first start replaces the menu page once it has cached the server's menu.
+            for (var waited = 0; !keepData && !Plugin.Connectivity.CrossConnectivity.Offline && waited < 200
+                && !File.Exists(Path.Combine(DataFolder, "menu_public.json")); waited++)
+                Thread.Sleep(100);
+            host.Settle();
+            return host;
         }
 
         /// <summary>The number of the element that holds the first line with this text.</summary>

@@ -15,7 +15,7 @@ namespace ElriVia.Tests
             host.Do("drawer");
             var drawer = host.WaitFor("Cài đặt");
             var order = new[] { "Trang chủ", "Thời sự", "Kinh tế", "Văn hóa", "Thể thao", "Công nghệ", "Tiện ích", "Hướng dẫn sử dụng", "Thông tin liên hệ", "Cài đặt" };
-            Assert.Equal(order.OrderBy(drawer.IndexOf), order);
+            Assert.True(order.OrderBy(drawer.IndexOf).SequenceEqual(order), drawer);
             var menuFile = Path.Combine(DataFolder, "menu_public.json");
             Assert.Contains("Thời sự", File.ReadAllText(menuFile));
 
