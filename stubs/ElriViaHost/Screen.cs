@@ -66,7 +66,7 @@ namespace ElriViaHost
                     Page(navigation.CurrentPage, depth);
                     return;
                 case MasterDetailPage drawer:
-                    if (drawer.IsPresented)
+                    if (drawer.IsPresented && Drawer(drawer.Detail) == null)
                     {
                         Line(depth, "DRAWER");
                         Page(drawer.Master, depth + 1);
@@ -305,14 +305,19 @@ namespace ElriViaHost
             }
         }
 
+        /// <summary>The drawer page the user sees: the innermost one of the pages shown.</summary>
+        static MasterDetailPage Drawer(Page page) => page switch
+        {
+            NavigationPage navigation => Drawer(navigation.CurrentPage),
+            MasterDetailPage drawer => Drawer(drawer.Detail) ?? drawer,
+            TabbedPage tabs => Drawer(tabs.CurrentPage),
+            _ => null,
+        };
+
         public int OpenDrawer(Page page)
         {
-            switch (page)
-            {
-                case NavigationPage navigation: return OpenDrawer(navigation.CurrentPage);
-                case MasterDetailPage drawer: drawer.IsPresented = true; return 0;
-                default: throw new InvalidOperationException("This screen has no drawer");
-            }
+            (Drawer(page) ?? throw new InvalidOperationException("This screen has no drawer")).IsPresented = true;
+            return 0;
         }
     }
 }

@@ -183,11 +183,10 @@ namespace ElriVia.Views
                                         var _Res = lst_res._UsI[0].RegistrationCode;
                                         var _email = lst_res._UsI[0].UEmail;
                                         var _Phone = lst_res._UsI[0].PhoneNumber;
-                                        // These two values come from storage written by an earlier
-                                        // successful check. When IsRegister was absent they may
-                                        // also be absent, and then null is sent to the service.
-                                        var OSName = Xamarin.Forms.Application.Current.Properties["OSName"] as string;
-                                        var DeviceName = Xamarin.Forms.Application.Current.Properties["DeviceName"] as string;
+                                        // Nothing has stored these on a first check, so they are
+                                        // read from the device, as with several codes.
+                                        var OSName = CrossDeviceInfo.Current.Platform.ToString();
+                                        var DeviceName = CrossDeviceInfo.Current.DeviceName.ToString();
                                         var DeviceKey = CrossDeviceInfo.Current.Id;
                                         int Customer_ID = Int32.Parse(Xamarin.Forms.Application.Current.Properties["Customer_ID"] as string);
                                         GetUserConfirmationService getUserConfirmationService = new GetUserConfirmationService();
