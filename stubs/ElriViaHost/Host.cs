@@ -60,6 +60,12 @@ namespace ElriViaHost
                 Device.Info = new HostDeviceInfo(tablet);
                 Device.SetIdiom(tablet ? TargetIdiom.Tablet : TargetIdiom.Phone);
                 host.App = new App();
+                // The platform gives each page a renderer once it joins the app's tree; alerts wait for that.
+                host.App.DescendantAdded += (_, e) =>
+                {
+                    if (e.Element is Page page)
+                        PlatformEnabled.SetValue(page, true);
+                };
                 host.App.SendStart();
                 return 0;
             });
@@ -161,6 +167,8 @@ namespace ElriViaHost
                 PopupNavigation.Instance.PopAsync();
             else if (App.MainPage.Navigation.ModalStack.Count > 0)
                 App.MainPage.Navigation.PopModalAsync();
+            else if (Screen.Drawer(App.MainPage) is { IsPresented: true } drawer)
+                drawer.IsPresented = false;
             else if (!App.MainPage.SendBackButtonPressed())
                 Console.WriteLine("[back] leaves the app");
             return 0;

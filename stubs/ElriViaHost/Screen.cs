@@ -306,7 +306,7 @@ namespace ElriViaHost
         }
 
         /// <summary>The drawer page the user sees: the innermost one of the pages shown.</summary>
-        static MasterDetailPage Drawer(Page page) => page switch
+        internal static MasterDetailPage Drawer(Page page) => page switch
         {
             NavigationPage navigation => Drawer(navigation.CurrentPage),
             MasterDetailPage drawer => Drawer(drawer.Detail) ?? drawer,

@@ -26,11 +26,14 @@ namespace ElriVia.Tests
                 Assert.Contains(title, home);
             Assert.Contains("list (8 rows)", home);
 
-            Assert.Contains("label(30): Thời sự: Khởi nghiệp - bản tin số 8", host.Do($"tap {Find(home, "row 8")}"));
+            host.Do($"tap {Find(home, "row 8")}");
+            Assert.Contains("label(30): Thời sự: Khởi nghiệp - bản tin số 8", host.WaitFor("label(30): Thời sự: Khởi nghiệp - bản tin số 8"));
             host.Do("back");
-            Assert.Contains("label(30): Thời sự: Ngân hàng số - bản tin số 1", Tap(host, "t620/1001.png"));
+            Tap(host, "t620/1001.png");
+            Assert.Contains("label(30): Thời sự: Ngân hàng số - bản tin số 1", host.WaitFor("label(30): Thời sự: Ngân hàng số - bản tin số 1"));
             host.Do("back");
-            Assert.Contains("== KINH TẾ", Tap(host, "label(20): KINH TẾ"));
+            Tap(host, "label(20): KINH TẾ");
+            Assert.Contains("== KINH TẾ", host.WaitFor("== KINH TẾ"));
             host.Do("back");
             Tap(host, "ads/2.png");
             Assert.Contains("[launcher] https://ads.elrivia.example/ung-dung", host.Output);
@@ -45,7 +48,8 @@ namespace ElriVia.Tests
             Assert.Contains("label(32): Thời sự: Ngân hàng số - bản tin số 1", home);
             Assert.Contains("list (8 rows)", home);
             // The tablet article writes its HTML body at 26 and lists ten related rows' worth.
-            Assert.Contains("label(26): Nội dung ngân hàng số", Tap(host, "t620/1001.png"));
+            Tap(host, "t620/1001.png");
+            Assert.Contains("label(26): Nội dung ngân hàng số", host.WaitFor("label(26): Nội dung ngân hàng số"));
             host.Do("back");
             var list = Tap(host, "label(26): VĂN HÓA");
             Assert.Contains("== VĂN HÓA", list);
@@ -61,7 +65,8 @@ namespace ElriVia.Tests
             host.Do("back");
             host.Do("drawer");
             Assert.Contains("+ Trong nước", host.WaitFor("+ Trong nước"));
-            Assert.Contains("button: Về trang chủ", Tap(host, "Hướng dẫn sử dụng"));
+            Tap(host, "Hướng dẫn sử dụng");
+            Assert.Contains("button: Về trang chủ", host.WaitFor("button: Về trang chủ"));
             host.Do("back");
             var home = Drawer(host, "Trang chủ");
             Assert.Contains("== TIN THỜI SỰ", home);
@@ -78,7 +83,8 @@ namespace ElriVia.Tests
             // A short last page marks the end, so scrolling again asks for nothing more.
             Assert.Contains("list (12 rows)", host.Do($"more {Find(list, "list (")}"));
             Assert.Contains("list (8 rows)", host.Do($"refresh {Find(list, "list (")}"));
-            Assert.Contains("label(30): Thời sự: Giáo dục nghề - bản tin số 5", Tap(host, "Giáo dục nghề - bản tin số 5"));
+            Tap(host, "Giáo dục nghề - bản tin số 5");
+            Assert.Contains("label(30): Thời sự: Giáo dục nghề - bản tin số 5", host.WaitFor("label(30): Thời sự: Giáo dục nghề - bản tin số 5"));
         }
 
         [Fact]
@@ -135,7 +141,8 @@ namespace ElriVia.Tests
             Assert.Contains("Image_info/hd5.jpg", guide);
             host.Do("wait 5.5");
             Assert.Contains("carousel (5 items, at 2)", host.Show());
-            Assert.Contains("== TIN THỜI SỰ", Tap(host, "Về trang chủ"));
+            Tap(host, "Về trang chủ");
+            Assert.Contains("== TIN THỜI SỰ", host.WaitFor("== TIN THỜI SỰ"));
         }
 
         [Fact]
@@ -166,7 +173,8 @@ namespace ElriVia.Tests
             Drawer(host, "Cài đặt", "+ Thiết lập");
             host.Do("answer Rất lớn");
             Assert.Equal("24", host.Invoke(() => host.App.Properties["Font_Size"]));
-            Assert.Contains("label(24): Nội dung ngân hàng số", Tap(host, "label(17): Thời sự: Ngân hàng số - bản tin số 1"));
+            Tap(host, "label(17): Thời sự: Ngân hàng số - bản tin số 1");
+            Assert.Contains("label(24): Nội dung ngân hàng số", host.WaitFor("label(24): Nội dung ngân hàng số"));
             host.Do("back");
             Drawer(host, "Cài đặt", "+ Thiết lập");
             host.Do("answer Cancel");
