@@ -5,6 +5,9 @@ using ElriVia.Controls;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using ElriVia.Droid;
+
+[assembly: ExportRenderer(typeof(CustomLabel), typeof(CustomLabelRender))]
 
 namespace ElriVia.Droid
 {

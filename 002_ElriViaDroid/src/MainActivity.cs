@@ -18,7 +18,7 @@ namespace ElriVia.Droid
     /// These configuration changes are handled in place, so rotating or resizing does not recreate
     /// the activity.
     /// </summary>
-    [Activity(Label = "ElriVia", Icon = "@drawable/logo_belvilor", Theme = "@style/MainTheme", MainLauncher = false, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize)]
+    [Activity(Label = "ElriVia", Icon = "@drawable/logo_belvilor", Theme = "@style/MainTheme", MainLauncher = true, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize)]
     public class MainActivity : FormsAppCompatActivity
     {
         private const int YourRequestCode = 325;

@@ -1,3 +1,4 @@
+#pragma warning disable 1591
 namespace ElriVia.Droid {
     
     
@@ -16,5 +17,16 @@ namespace ElriVia.Droid {
         static Resource() {
             global::Android.Runtime.ResourceIdManager.UpdateIdValues();
         }
+		
+		public partial class Style {
+			
+			static Style() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style() {
+			}
+		}
     }
 }
+#pragma warning restore 1591
