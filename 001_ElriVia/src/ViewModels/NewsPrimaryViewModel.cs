@@ -79,10 +79,10 @@ namespace ElriVia.ViewModels
                     
                     int page = Items.Count / PageSize;
                   
-                    // A remainder of 1 to 7 is taken as a short final page, so no request is made.
-                    // With 23 items the remainder is 3 and nothing loads; with 30 it is 0 and page
-                    // 4 is requested.
-                    if(number<8 && number> 0)
+                    // Any remainder is a short final page, so no request is made. With 23 items
+                    // the remainder is 3 and nothing loads; with 30 it is 0 and page 4 is
+                    // requested.
+                    if(number> 0)
                     {
                         return null;
                     }
