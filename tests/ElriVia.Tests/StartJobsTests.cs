@@ -66,8 +66,12 @@ namespace ElriVia.Tests
                 Assert.Contains("ALERT Thông báo: Không có kết nối Internet", host.Show());
                 host.Do("answer OK");
                 CrossConnectivity.Offline = false;
+                var errors = host.Errors.Count;
                 Tap(host, "Không có kết nối");
                 Assert.Contains("TIN THỜI SỰ", host.WaitFor("TIN THỜI SỰ"));
+                host.Do("drawer");
+                Assert.Contains("Thời sự", host.WaitFor("Cài đặt"));
+                Assert.Equal(errors, host.Errors.Count);
             }
             finally
             {

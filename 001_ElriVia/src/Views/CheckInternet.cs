@@ -14,7 +14,7 @@ namespace ElriVia.Views
             this.Title = "Tin Thông Tấn";
         }
 
-        private void Button_Clicked(object sender, EventArgs e)
+        private async void Button_Clicked(object sender, EventArgs e)
         {
             // Connectivity is rechecked on every tap, so retrying works once the connection
             // returns without reopening this page.
@@ -27,7 +27,11 @@ namespace ElriVia.Views
                 });
             }
             else
-                Navigation.PushAsync(new MenuPage(new MenusGroupViewModel()));
+            {
+                // An offline start cached no menu, and the menu page reads it.
+                await new Services.LoadMenuPublicService().LoadDataMenuPublic();
+                await Navigation.PushAsync(new MenuPage(new MenusGroupViewModel()));
+            }
         }
     }
 }
