@@ -75,7 +75,6 @@ namespace ElriViaHost
                     // On the device an exception thrown here would end the app; the host reports it.
                     lock (Errors) Errors.Add(e);
                     Console.WriteLine($"[error] {e.GetType().Name}: {e.Message}");
-                    if (Environment.GetEnvironmentVariable("ELRIVIA_HOST_TRACE") != null) Console.WriteLine(e);
                 }
                 finally
                 {

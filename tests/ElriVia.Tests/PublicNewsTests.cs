@@ -20,7 +20,7 @@ namespace ElriVia.Tests
         public void PhoneHomeShowsTheGroupsAndOpensWhatIsTapped()
         {
             var host = Start();
-            var home = host.Show();
+            var home = host.WaitFor("list (8 rows)");
             Assert.Contains("carousel (5 items", home);
             foreach (var title in new[] { "THỜI SỰ", "KINH TẾ", "VĂN HÓA", "THỂ THAO", "CÔNG NGHỆ", "CHỦ ĐỀ", "VIDEO", "ads/1.png" })
                 Assert.Contains(title, home);
@@ -43,7 +43,7 @@ namespace ElriVia.Tests
         public void TabletHomeOpensTheTabletPages()
         {
             var host = Start(tablet: true);
-            var home = host.Show();
+            var home = host.WaitFor("list (8 rows)");
             Assert.Contains("label(26): CÔNG NGHỆ", home);
             Assert.Contains("label(32): Thời sự: Ngân hàng số - bản tin số 1", home);
             Assert.Contains("list (8 rows)", home);
@@ -77,12 +77,15 @@ namespace ElriVia.Tests
         public void CategoryListPagesByEightAndRefreshes()
         {
             var host = Start();
-            var list = Drawer(host, "label(17): Thời sự");
+            Drawer(host, "label(17): Thời sự");
+            var list = host.WaitFor("list (8 rows)");
             Assert.Contains("list (8 rows)", list);
-            Assert.Contains("list (12 rows)", host.Do($"more {Find(list, "list (")}"));
+            host.Do($"more {Find(list, "list (")}");
+            Assert.Contains("list (12 rows)", host.WaitFor("list (12 rows)"));
             // A short last page marks the end, so scrolling again asks for nothing more.
             Assert.Contains("list (12 rows)", host.Do($"more {Find(list, "list (")}"));
-            Assert.Contains("list (8 rows)", host.Do($"refresh {Find(list, "list (")}"));
+            host.Do($"refresh {Find(list, "list (")}");
+            Assert.Contains("list (8 rows)", host.WaitFor("list (8 rows)"));
             Tap(host, "Giáo dục nghề - bản tin số 5");
             Assert.Contains("label(30): Thời sự: Giáo dục nghề - bản tin số 5", host.WaitFor("label(30): Thời sự: Giáo dục nghề - bản tin số 5"));
         }
