@@ -91,7 +91,7 @@ namespace ElriVia.Tests
             host.Do($"type {Find(search, "entry")} ngân sách");
             host.Do($"type {Find(search, "date:")} 11/12/2026");
             Tap(host, "button: Tìm");
-            found = host.WaitFor("row 1:");
+            found = host.WaitFor("list (1 rows)");
             Assert.Contains("list (1 rows)", found);
             Assert.Contains("Số 2: Bản tin về ngân sách", found);
 
