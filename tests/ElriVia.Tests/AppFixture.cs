@@ -119,7 +119,7 @@ namespace ElriVia.Tests
             throw new Xunit.Sdk.XunitException($"\"{text}\" is in no numbered element:\n{screen}");
         }
 
-        /// <summary>Taps the element that holds the text.</summary>
-        protected static string Tap(Host host, string text) => host.Do($"tap {Find(host.Show(), text)}");
+        /// <summary>Taps the element that holds the text, once the screen shows it.</summary>
+        protected static string Tap(Host host, string text) => host.Do($"tap {Find(host.WaitFor(text), text)}");
     }
 }

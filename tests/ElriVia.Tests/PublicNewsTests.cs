@@ -95,14 +95,16 @@ namespace ElriVia.Tests
         {
             var host = Start();
             host.Invoke(() => host.App.Properties["Font_Size"] = "22");
-            var html = Tap(host, "label(17): Thời sự: Ngân hàng số - bản tin số 1");
+            Tap(host, "label(17): Thời sự: Ngân hàng số - bản tin số 1");
+            var html = host.WaitFor("label(17): Thời sự: Nông nghiệp sạch - bản tin số 6");
             Assert.Contains("label(22): Nội dung ngân hàng số trong chuyên mục Thời sự. Đoạn thứ hai của bản tin số 1.", html);
             Assert.Contains("image: http://127.0.0.1", html);
             Assert.Contains("Ảnh minh họa: Ngân hàng số", html);
             Assert.Equal(4, html.Split("label(17): ").Length - 1);
             host.Do("back");
 
-            var blocks = Tap(host, "label(17): Thời sự: Điện mặt trời - bản tin số 2");
+            Tap(host, "label(17): Thời sự: Điện mặt trời - bản tin số 2");
+            var blocks = host.WaitFor("poster/1002.png");
             Assert.Contains("label(26): Điện mặt trời: những điểm chính", blocks);
             Assert.Contains("label(22): Bản tin thời sự số 2 trình bày theo từng khối.", blocks);
             Assert.Contains("images/news/block/1002.png", blocks);
@@ -152,7 +154,8 @@ namespace ElriVia.Tests
         public void ContactAndFeedbackPopupsUseTheServersDetails()
         {
             var host = Start();
-            var contact = Drawer(host, "Thông tin liên hệ", "+ Liên hệ");
+            Drawer(host, "Thông tin liên hệ", "+ Liên hệ");
+            var contact = host.WaitFor("02439876543");
             Assert.Contains("Công ty Truyền thông ElriVia", contact);
             Assert.Contains("79 Phố Lý Thường Kiệt, Hà Nội", contact);
             Assert.Contains("02439876543", contact);
@@ -161,7 +164,8 @@ namespace ElriVia.Tests
             Assert.DoesNotContain("under the popup", closed);
 
             host.Do("drawer");
-            var mail = Tap(host, "+ Email góp ý");
+            Tap(host, "+ Email góp ý");
+            var mail = host.WaitFor("gopy@elrivia.example");
             Assert.Contains("entry \"\": gopy@elrivia.example", mail);
             host.Do($"type {Find(mail, "Tiêu đề")} Góp ý");
             host.Do($"type {Find(mail, "editor")} Nội dung góp ý");
