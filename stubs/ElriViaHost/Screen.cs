@@ -20,9 +20,6 @@ namespace ElriViaHost
         readonly ConditionalWeakTable<ScrollView, object> _scrolls = new();
         StringBuilder _text;
 
-        /// <summary>The text of the last screen drawn.</summary>
-        public string Text { get; private set; } = "";
-
         public string Render(Application app, object dialog, IReadOnlyList<PopupPage> popups)
         {
             _targets.Clear();
@@ -44,7 +41,7 @@ namespace ElriViaHost
                     Line(0, $"ACTION SHEET {sheet.Title}: [{string.Join("] [", Enumerable.Append(Enumerable.Prepend(sheet.Buttons, sheet.Destruction), sheet.Cancel).Where(b => b != null))}]");
                     break;
             }
-            return Text = _text.ToString();
+            return _text.ToString();
         }
 
         static string Describe(Page page) => page is NavigationPage navigation ? Describe(navigation.CurrentPage)
