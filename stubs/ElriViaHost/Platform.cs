@@ -170,11 +170,11 @@ namespace ElriViaHost
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
     }
 
-    /// <summary>Application.Properties, kept in properties.json in the app's data folder.</summary>
+    /// <summary>Application.Properties, kept in store/properties.json (the app's own storage) in the app's data folder.</summary>
     sealed class PropertiesFile : IDeserializer
     {
         static string FilePath => Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "properties.json");
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "store", "properties.json");
 
         public Task<IDictionary<string, object>> DeserializePropertiesAsync()
         {
@@ -199,6 +199,7 @@ namespace ElriViaHost
                 p.Value.GetType().Name,
                 p.Value is DateTime time ? time.ToString("o", CultureInfo.InvariantCulture) : Convert.ToString(p.Value, CultureInfo.InvariantCulture),
             });
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllText(FilePath, JsonSerializer.Serialize(stored));
             return Task.CompletedTask;
         }

@@ -73,12 +73,14 @@ namespace ElriViaHost
                     return;
                 case TabbedPage tabs:
                     Line(depth, $"== {tabs.Title}");
+                    View(NavigationPage.GetTitleView(tabs), depth + 1);
                     Toolbar(tabs, depth);
                     Line(depth, "tabs: " + string.Join(" | ", tabs.Children.Select((p, i) => $"{i + 1} {p.Title}{(p == tabs.CurrentPage ? " (shown)" : "")}")));
                     Page(tabs.CurrentPage, depth);
                     return;
                 case ContentPage content:
                     Line(depth, $"== {content.Title}");
+                    View(NavigationPage.GetTitleView(content), depth + 1);
                     Toolbar(content, depth);
                     View(content.Content, depth);
                     return;

@@ -43,7 +43,7 @@ namespace Xamarin.Forms.Extended
     public class InfiniteScrollBehavior : Behavior<ListView>
     {
         public static readonly BindableProperty IsLoadingMoreProperty =
-            BindableProperty.Create(nameof(IsLoadingMore), typeof(bool), typeof(InfiniteScrollBehavior), false, BindingMode.OneWay);
+            BindableProperty.Create(nameof(IsLoadingMore), typeof(bool), typeof(InfiniteScrollBehavior), false, BindingMode.TwoWay);
 
         public bool IsLoadingMore
         {
@@ -78,8 +78,18 @@ namespace Xamarin.Forms.Extended
                 return;
             if (!Equals(items[items.Count - 1], e.Item))
                 return;
-            if (items is IInfiniteScrollLoader loader && loader.CanLoadMore)
+            if (!(items is IInfiniteScrollLoader loader) || !loader.CanLoadMore)
+                return;
+            // Says it is loading while the page loads, and that it is not once the load has returned.
+            IsLoadingMore = true;
+            try
+            {
                 await loader.LoadMoreAsync();
+            }
+            finally
+            {
+                IsLoadingMore = false;
+            }
         }
     }
 }

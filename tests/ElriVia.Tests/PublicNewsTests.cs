@@ -205,7 +205,15 @@ namespace ElriVia.Tests
             Tap(host, "+ Làm mới dữ liệu");
             Assert.Contains("làm mới lại dữ liệu", host.Show());
             host.Do("answer OK");
-            Assert.Equal(new[] { "menu.json", "menu_public.json" }, Directory.GetFiles(DataFolder).Select(Path.GetFileName).Order(StringComparer.Ordinal));
+            // The news database (App.Database, opened once in the first start's folder) is emptied, not deleted.
+            Assert.Equal(new[] { "menu.json", "menu_public.json" }, Directory.GetFiles(DataFolder).Select(Path.GetFileName).Where(name => name != "BELVILORNews.db3").Order(StringComparer.Ordinal));
+            Assert.Empty(App.Database.GetNewsAsync().GetAwaiter().GetResult());
+            // The home's next refresh caches its news again, with no error.
+            var errors = host.Errors.Count;
+            host.Do($"refresh {Find(host.Show(), "list (")}");
+            Assert.Contains("carousel (5 items", host.WaitFor("carousel (5 items"));
+            Assert.Single(App.Database.GetNewsAsync().GetAwaiter().GetResult());
+            Assert.Equal(errors, host.Errors.Count);
         }
     }
 }

@@ -237,13 +237,15 @@ namespace ElriVia.Views
                         {
                             string fileName = System.IO.Path.GetFileName(file);
                             // The two menu caches are kept so the menu can still load after the
-                            // reset.
-                            if (fileName != "menu.json" && fileName != "menu_public.json")
+                            // reset. The news database stays open in App.Database, so it is emptied
+                            // below rather than deleted.
+                            if (fileName != "menu.json" && fileName != "menu_public.json" && fileName != "BELVILORNews.db3")
                             {
                                 string filePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), fileName);
                                 System.IO.File.Delete(filePath);
                             }
                         }
+                        await App.Database.DeleteNewsAsync();
                     }
                     break;
                 default:
