@@ -78,16 +78,11 @@ namespace Xamarin.Forms.Extended
                 return;
             if (!Equals(items[items.Count - 1], e.Item))
                 return;
-            if (!(items is IInfiniteScrollLoader loader) || !loader.CanLoadMore)
-                return;
-            // Says it is loading while the page loads, and that it is not once the load has returned.
-            IsLoadingMore = true;
-            try
+            if (items is IInfiniteScrollLoader loader && loader.CanLoadMore)
             {
+                // Says it is loading while the page loads, and that it is not once the load has returned.
+                IsLoadingMore = true;
                 await loader.LoadMoreAsync();
-            }
-            finally
-            {
                 IsLoadingMore = false;
             }
         }
