@@ -117,6 +117,8 @@ namespace ElriVia.Tests
             host.Do($"type {Find(blocks, "editor")} Bài viết rất hay");
             Tap(host, "button: GỬI");
             host.Do("answer OK");
+            // The address is fetched from the server after OK, so the mail is sent a moment later.
+            SpinWait.SpinUntil(() => host.Output.Any(l => l.Contains("subject=Ý kiến phản hồi")), TimeSpan.FromSeconds(20));
             var mail = string.Join("\n", host.Output);
             Assert.Contains("[email] to=gopy@elrivia.example subject=Ý kiến phản hồi body=Link bài viết: https://news.elrivia.example/bai-viet/1002", mail);
             Assert.Contains("Bài viết rất hay", mail);
