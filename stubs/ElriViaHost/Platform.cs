@@ -170,7 +170,7 @@ namespace ElriViaHost
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
     }
 
-    /// <summary>Application.Properties, kept in store/properties.json (the app's own storage) in the app's data folder.</summary>
+    /// <summary>Application.Properties, kept in store/properties.json in the app's data folder.</summary>
     sealed class PropertiesFile : IDeserializer
     {
         static string FilePath => Path.Combine(
