@@ -77,16 +77,24 @@ namespace ElriVia
                     httpClient.BaseAddress = new Uri(uri);
 
                     httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                    var res = await httpClient.GetAsync(uri);
-                    var result = res.Content.ReadAsStringAsync().Result.ToString();
-                    var myData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Menus>>(result);
-                    var content = JsonConvert.SerializeObject(myData);
-                    // Every null in the serialized text becomes an empty array, so a field written
-                    // as "x":null is saved as "x":[].
-                    content = content.Replace("null", "[]");
-                    File.WriteAllText(fileName, content);
+                    try
+                    {
+                        var res = await httpClient.GetAsync(uri);
+                        res.EnsureSuccessStatusCode();
+                        var result = res.Content.ReadAsStringAsync().Result.ToString();
+                        var myData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Menus>>(result);
+                        var content = JsonConvert.SerializeObject(myData);
+                        // A group without children is saved with "Childs":[] rather than null.
+                        content = content.Replace("\"Childs\":null", "\"Childs\":[]");
+                        File.WriteAllText(fileName, content);
 
-                    Application.Current.MainPage = new NavigationPage(new MenuPage(new MenusGroupViewModel()));
+                        Application.Current.MainPage = new NavigationPage(new MenuPage(new MenusGroupViewModel()));
+                    }
+                    catch (Exception)
+                    {
+                        // No menu could be fetched: the retry page fetches it again.
+                        MainPage = new NavigationPage(new CheckInternet());
+                    }
 
               
                 }
@@ -114,21 +122,29 @@ namespace ElriVia
                             httpClient_TOP.BaseAddress = new Uri(uri_TOP);
 
                             httpClient_TOP.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                            var res_TOP = await httpClient_TOP.GetAsync(uri_TOP);
-                            var result_TOP = res_TOP.Content.ReadAsStringAsync().Result.ToString();
-                            var myData_TOP = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Menus>>(result_TOP);
-                            var content_TOP = JsonConvert.SerializeObject(myData_TOP);
+                            try
+                            {
+                                var res_TOP = await httpClient_TOP.GetAsync(uri_TOP);
+                                res_TOP.EnsureSuccessStatusCode();
+                                var result_TOP = res_TOP.Content.ReadAsStringAsync().Result.ToString();
+                                var myData_TOP = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Menus>>(result_TOP);
+                                var content_TOP = JsonConvert.SerializeObject(myData_TOP);
 
 
 
-                            content_TOP = content_TOP.Replace("null", "[]");
-                            File.WriteAllText(fileName, content_TOP);
+                                content_TOP = content_TOP.Replace("\"Childs\":null", "\"Childs\":[]");
+                                File.WriteAllText(fileName, content_TOP);
 
-                            Application.Current.MainPage = new NavigationPage(new MenuPage(new MenusGroupViewModel()));
+                                Application.Current.MainPage = new NavigationPage(new MenuPage(new MenusGroupViewModel()));
 
-                            // The new time is stored only after the file is written and the page
-                            // is replaced.
-                            Application.Current.Properties["TimeRefresh_MenuPublic"] = DateTime.Now;
+                                // The new time is stored only after the file is written and the
+                                // page is replaced.
+                                Application.Current.Properties["TimeRefresh_MenuPublic"] = DateTime.Now;
+                            }
+                            catch (Exception)
+                            {
+                                MainPage = new NavigationPage(new CheckInternet());
+                            }
 
 
                         }
@@ -249,10 +265,20 @@ namespace ElriVia
                     string verName = AppInfo.VersionString;
                     string verbuilder = AppInfo.BuildString;
                     List<AppModel> appModels = new List<AppModel>();
-                    appModels = await checkAppVerServiceNotLogin.CheckAppVersion(Platform);
-                    // This needs at least one entry in appModels. Versions are compared as
-                    // numbers, so "1.2" (1.2) is newer than "1.15" (1.15).
-                    if (Convert.ToDouble(appModels[0].Version) > Convert.ToDouble(verName))
+                    try
+                    {
+                        appModels = await checkAppVerServiceNotLogin.CheckAppVersion(Platform);
+                    }
+                    catch (Exception)
+                    {
+                        // Without an answer from the server there is nothing to compare.
+                        return;
+                    }
+                    // Without an entry for this OS, or with a version that does not parse, no
+                    // alert shows. Versions are compared part by part, so "1.15" is newer than
+                    // "1.2", and "1.0.1" newer than "1.0".
+                    if (appModels.Count > 0 && Version.TryParse(appModels[0].Version, out var serverVersion)
+                        && Version.TryParse(verName, out var appVersion) && serverVersion > appVersion)
                     {
                         // DisplayAlert returns true only when "OK" is tapped.
                         if (await Application.Current.MainPage.DisplayAlert("Thông báo", "Có phiên bản mới. Bạn nên cập nhật để trải nghiệm được tốt hơn", "OK", "Cancel"))

@@ -21,11 +21,7 @@ namespace ElriVia.Tests
 
         internal Server(string dataFile)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Url = $"http://127.0.0.1:{port}/";
+            Url = FreeUrl();
             var dll = Path.Combine(Root, "stubs", "ElriViaServer", "bin", "Debug", "net10.0", "ElriViaServer.dll");
             var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
             foreach (var arg in new[] { dll, "--urls", Url.TrimEnd('/') })
@@ -51,6 +47,26 @@ namespace ElriVia.Tests
                     Thread.Sleep(200);
                 }
             }
+        }
+
+        /// <summary>A server whose data file is the stand-in's, changed by edit.</summary>
+        internal static Server WithData(Func<string, string> edit)
+        {
+            var data = Path.Combine(Directory.CreateTempSubdirectory("elrivia-data").FullName, "data.json");
+            File.WriteAllText(data, edit(File.ReadAllText(Path.Combine(Root, "stubs", "ElriViaServer", "data.json"))));
+            return new Server(data);
+        }
+
+        /// <summary>A loopback address where no server listens.</summary>
+        internal static readonly string Unreachable = FreeUrl();
+
+        static string FreeUrl()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return $"http://127.0.0.1:{port}/";
         }
 
         /// <summary>What the server printed (one line per recorded read).</summary>

@@ -35,10 +35,7 @@ namespace ElriVia.Tests
         [Fact]
         public void ANewerServerVersionOffersTheStoreLink()
         {
-            var data = Path.Combine(Directory.CreateTempSubdirectory("elrivia-data").FullName, "data.json");
-            var json = File.ReadAllText(Path.Combine(Server.Root, "stubs", "ElriViaServer", "data.json"));
-            File.WriteAllText(data, json.Replace("\"Version\": \"1.0\"", "\"Version\": \"2.0\""));
-            using var newer = new Server(data);
+            using var newer = Server.WithData(json => json.Replace("\"Version\": \"1.0\"", "\"Version\": \"2.0\""));
 
             var host = Start(server: newer.Url);
             Assert.Contains("Có phiên bản mới", host.WaitFor("ALERT"));
@@ -53,6 +50,17 @@ namespace ElriVia.Tests
 
             host = Start();
             Assert.DoesNotContain("ALERT", host.WaitFor("TIN THỜI SỰ"));
+
+            // Versions compare part by part, and a server with no version for this OS offers nothing.
+            using var patch = Server.WithData(json => json.Replace("\"Version\": \"1.0\"", "\"Version\": \"1.0.1\""));
+            host = Start(server: patch.Url);
+            Assert.Contains("Có phiên bản mới", host.WaitFor("ALERT"));
+            host.Do("answer Cancel");
+            using var none = Server.WithData(json => json.Replace("\"OSName\": \"Android\"", "\"OSName\": \"Tizen\""));
+            var errors = host.Errors.Count;
+            host = Start(server: none.Url);
+            Assert.DoesNotContain("ALERT", host.WaitFor("TIN THỜI SỰ"));
+            Assert.Equal(errors, host.Errors.Count);
         }
 
         [Fact]
@@ -71,6 +79,15 @@ namespace ElriVia.Tests
                 Assert.Contains("TIN THỜI SỰ", host.WaitFor("TIN THỜI SỰ"));
                 host.Do("drawer");
                 Assert.Contains("Thời sự", host.WaitFor("Cài đặt"));
+                Assert.Equal(errors, host.Errors.Count);
+
+                // A first start whose menu request fails waits on the same page, which alerts while
+                // the server stays out of reach.
+                host = Start(server: Server.Unreachable);
+                Tap(host, "Không có kết nối");
+                Assert.Contains("ALERT Thông báo: Không có kết nối Internet", host.WaitFor("ALERT"));
+                host.Do("answer OK");
+                host.Do("wait 5.5");
                 Assert.Equal(errors, host.Errors.Count);
             }
             finally

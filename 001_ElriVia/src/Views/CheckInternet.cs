@@ -29,7 +29,15 @@ namespace ElriVia.Views
             else
             {
                 // An offline start cached no menu, and the menu page reads it.
-                await new Services.LoadMenuPublicService().LoadDataMenuPublic();
+                try
+                {
+                    await new Services.LoadMenuPublicService().LoadDataMenuPublic();
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+                    return;
+                }
                 await Navigation.PushAsync(new MenuPage(new MenusGroupViewModel()));
             }
         }
