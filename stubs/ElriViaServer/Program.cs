@@ -150,7 +150,7 @@ acc.MapPost("/UpdateUserNewPassword", (UserInfo info) =>
     lock (gate)
     {
         var user = accounts.Users.FirstOrDefault(u => u.Customer_ID == info.Customer_ID);
-        if (user == null || !info.IsChangePass || string.IsNullOrEmpty(info.Password))
+        if (user == null || !info.IsChangePass || string.IsNullOrEmpty(info.Password) || !Same(user.Password, info.OldPassword))
             return Results.BadRequest();
         user.Password = info.Password;
         return Results.Ok();
@@ -268,6 +268,7 @@ class UserInfo
     public string DeviceName { get; set; }
     public string OSName { get; set; }
     public bool IsChangePass { get; set; }
+    public string OldPassword { get; set; }
 }
 
 class User

@@ -206,7 +206,13 @@ namespace ElriVia.Tests
             Assert.Contains("Mật khâu mới không khớp", host.Show());
             host.Do("answer OK");
 
-            Fill(host, ("Nhập lại mật khẩu", "docbao2"));
+            Fill(host, ("Mật khẩu cũ", "khongdung"), ("Nhập lại mật khẩu", "docbao2"));
+            Tap(host, "button:");
+            Assert.Contains("Mật khâu không đổi được", host.WaitFor("ALERT"));
+            host.Do("answer OK");
+            Assert.Equal("true", host.Invoke(() => host.App.Properties["IsLogged"]));
+
+            Fill(host, ("Mật khẩu cũ", "matkhau1"));
             Tap(host, "button:");
             host.WaitFor("== TIN THỜI SỰ");
             Assert.Equal("false", host.Invoke(() => host.App.Properties["IsLogged"]));
@@ -228,6 +234,7 @@ namespace ElriVia.Tests
             host.Do("answer Ok");
             Assert.Equal("false", host.Invoke(() => host.App.Properties["IsLogged"]));
             Assert.Equal("false", host.Invoke(() => host.App.Properties["IsRegister"]));
+            Assert.DoesNotContain("TIN THAM KHẢO NỘI BỘ", host.Do("back"));
             host.Do("drawer");
             var menu = host.WaitFor("label(18): Đăng nhập");
             Assert.DoesNotContain("Bản tin sáng", menu);

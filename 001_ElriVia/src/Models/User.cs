@@ -12,5 +12,6 @@ namespace ElriVia.Models
         public string Email { get; set; }
         public int Customer_ID { get; set; }
         public bool IsChangePass { get; set; }
+        public string OldPassword { get; set; }
     }
 }

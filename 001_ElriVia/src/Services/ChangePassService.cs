@@ -11,19 +11,21 @@ namespace ElriVia.Services
     class ChangePassService
     {
         /// <summary>
-        /// Returns true only for a 2xx status. The response body is never read.
+        /// Returns true only for a 2xx status. The response body is never read. The server
+        /// changes the password only when oldPassword is the current one.
         /// </summary>
-        public async Task<bool> UpdateUserNewPassword(int Customer_ID, bool isChangePass, string password)
+        public async Task<bool> UpdateUserNewPassword(int Customer_ID, bool isChangePass, string password, string oldPassword)
         {
             HttpClient httpClient = new HttpClient();
             string api_connect = ConfigConnect.Connect();
-            // Only these three User fields are set. Any others serialize with their default
+            // Only these four User fields are set. Any others serialize with their default
             // values.
             HttpContent content = new StringContent(JsonConvert.SerializeObject(new User
             {
                 Customer_ID = Customer_ID,
                 IsChangePass = isChangePass,
                 Password = password,
+                OldPassword = oldPassword,
             }));
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             // Uses the login base address from Connect, not the public one.

@@ -28,9 +28,7 @@ namespace ElriVia.Services
                 DeviceKey = DeviceKey
             }));
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-            // Waits synchronously on .Result inside an async method, so the calling thread is held
-            // until the POST completes.
-            HttpResponseMessage responseMessages = httpClient.PostAsync(api_connect + "api/GetUserConfirmation", content).Result;
+            HttpResponseMessage responseMessages = await httpClient.PostAsync(api_connect + "api/GetUserConfirmation", content);
             // Throws HttpRequestException on a non-2xx status, so callers get an exception, never
             // an empty list.
             responseMessages.EnsureSuccessStatusCode();

@@ -14,7 +14,7 @@ namespace ElriVia.Services
             await Task.Delay(2000);
             HttpClient _client = new HttpClient();
 
-            var weburl = api_connect + "api/CheckUserName?UserName=" + UserName;
+            var weburl = api_connect + "api/CheckUserName?UserName=" + System.Uri.EscapeDataString(UserName);
             _client.BaseAddress = new System.Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);

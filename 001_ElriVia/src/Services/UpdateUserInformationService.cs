@@ -17,7 +17,7 @@ namespace ElriVia.Services
         /// </summary>
         public async Task<bool> UpdateUserInformation(int Customer_ID, string UserName, string RegistrationCode, string DeviceKey, string DeviceToken, string OSName, string DeviceName)
         {
-            HttpClient client = new HttpClient();
+            using var client = new HttpClient();
             var connect = ConfigConnect.Connect();
 
             // Only these fields are set. Every other UserInfo property is serialized as null,

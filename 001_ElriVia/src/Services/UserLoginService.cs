@@ -26,7 +26,7 @@ namespace ElriVia.Services
             var json = Newtonsoft.Json.JsonConvert.SerializeObject(_info);
             HttpContent _data_2 = new StringContent(json);
             _data_2.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-            var response_data = client.PostAsync(connect + "api/UserLogIn", _data_2).Result;
+            var response_data = await client.PostAsync(connect + "api/UserLogIn", _data_2);
             // A login answered with a non-success status throws HttpRequestException instead of
             // returning text.
             response_data.EnsureSuccessStatusCode();

@@ -68,6 +68,9 @@ namespace ElriVia.ViewModels
                     // Random.Next excludes its upper bound, so create_1 is 1..98999 and
                     // Customer_ID falls in 500001..598999.
                     int Customer_ID = 500000 + create_1;
+                    // An id that already belongs to a customer is drawn again.
+                    while ((await new GetCheckRegisterService().GetItemsAsync(Customer_ID)).IsCustomer)
+                        Customer_ID = 500000 + rd.Next(1, 99000);
                     int Service_ID = 806;
                     int create;
                     using (var rng = RandomNumberGenerator.Create())
@@ -82,10 +85,10 @@ namespace ElriVia.ViewModels
                     bool isValid;
                     // The invariant culture fixes month-first order and ASCII digits whatever the
                     // device locale is, so the services always get the same layout.
-                    string StartDate = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss tt", CultureInfo.InvariantCulture);
+                    string StartDate = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt", CultureInfo.InvariantCulture);
                     // The end is ten days after the start.
-                    string EndDate = DateTime.Now.AddDays(10).ToString("MM/dd/yyyy HH:mm:ss tt", CultureInfo.InvariantCulture);
-                    string DateCreated = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss tt", CultureInfo.InvariantCulture);
+                    string EndDate = DateTime.Now.AddDays(10).ToString("MM/dd/yyyy hh:mm:ss tt", CultureInfo.InvariantCulture);
+                    string DateCreated = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt", CultureInfo.InvariantCulture);
                     string DeviceKey = CrossDeviceInfo.Current.Id;
                     string DeviceName = CrossDeviceInfo.Current.Model;
                     string OSName = CrossDeviceInfo.Current.Platform.ToString();

@@ -37,7 +37,7 @@ namespace ElriVia.Views
                     int UserId = int.Parse(App.Current.Properties["Customer_ID"] as string);
 
                     ChangePassService findUserPass = new ChangePassService();
-                    bool checkUpdate = await findUserPass.UpdateUserNewPassword(UserId, newPass,p2);
+                    bool checkUpdate = await findUserPass.UpdateUserNewPassword(UserId, newPass,p2, p1);
 
                     if (checkUpdate == true)
                     {

@@ -74,8 +74,10 @@ namespace ElriVia.Views
             else
             {
                 // Reached when either "IsLogged" or "IsRegister" is stored. Flags are kept as
-                // strings ("true"/"false"), so they are read with "as string".
-                string str = Application.Current.Properties["IsLogged"] as string;
+                // strings ("true"/"false"), so they are read with "as string"; a missing
+                // "IsLogged" reads as null.
+                Application.Current.Properties.TryGetValue("IsLogged", out var logged);
+                string str = logged as string;
                 
                 if (!Application.Current.Properties.ContainsKey("IsRegister"))
                 {
@@ -275,8 +277,8 @@ namespace ElriVia.Views
                 // if the app stops right after.
                 await Application.Current.SavePropertiesAsync();
                 // The new MenuPage sees "IsLogged" present but false, so it shows public news and
-                // the login label.
-                await Application.Current.MainPage.Navigation.PushAsync(new MenuPage(new MenusGroupViewModel()));
+                // the login label. It replaces the logged-in pages rather than going on top of them.
+                Application.Current.MainPage = new NavigationPage(new MenuPage(new MenusGroupViewModel()));
             }
             
 

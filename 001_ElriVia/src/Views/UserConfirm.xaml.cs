@@ -79,9 +79,8 @@ namespace ElriVia.Views
 
 
 
-                    // Only the first returned record is examined. An empty result throws here
-                    // instead of showing an alert.
-                    if (items[0].Deleted == false)
+                    // Only the first returned record is examined. An empty result shows the alert.
+                    if (items.Count > 0 && items[0].Deleted == false)
                     {
                         // đăng kí lại
                         if (items[0].Deleted == false && items[0].DeviceKey == DeviceKey && items[0].PhoneNumber == PhoneNumber && items[0].UserEmail == Email )
@@ -107,9 +106,13 @@ namespace ElriVia.Views
                             // update registercode
                             var DeviceToken = CrossDeviceInfo.Current.Id + "-" + CustomerID;
                             // This branch is taken when the record has no device bound to it yet.
-                            // The call is not awaited, so the values are saved and the menu opens
-                            // without waiting for it to finish or checking whether it succeeded.
-                            uui.UpdateUserInformation(Customer_ID, Name, RegistrationCode, DeviceKey, DeviceToken, OSName, DeviceName);
+                            // The values are saved and the menu opens only once the server has
+                            // bound the device.
+                            if (!await uui.UpdateUserInformation(Customer_ID, Name, RegistrationCode, DeviceKey, DeviceToken, OSName, DeviceName))
+                            {
+                                await DisplayAlert("Thông báo", "Mã Code đã được sử dụng hoặc các thông tin bạn nhập không đúng", "OK");
+                                return;
+                            }
 
 
                                             

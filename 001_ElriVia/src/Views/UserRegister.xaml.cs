@@ -46,8 +46,8 @@ namespace ElriVia.Views
                     var CustomerID = Application.Current.Properties["Customer_ID"] as string;
                     int Customer_ID = Int32.Parse(CustomerID);
                     List<UserInfo> lst = await gucs.GetUserConfirmation(Customer_ID,PhoneNumber,Email,RegistrationCode,DeviceName,OSName,DeviceKey);
-                    // Only the first returned record is read. An empty list throws here.
-                    if(!lst[0].Deleted)
+                    // Only the first returned record is read. An empty list shows the alert.
+                    if(lst.Count > 0 && !lst[0].Deleted)
                     {
                         // Success path: the record already belongs to this device and matches the
                         // phone and email. The email was lowercased above, so the stored value
@@ -67,9 +67,13 @@ namespace ElriVia.Views
                         else if (lst[0].DeviceKey == null || lst[0].DeviceKey == "")
                         {
                             string key = Plugin.DeviceInfo.CrossDeviceInfo.Current.Id.ToString() + "-" + CustomerID.ToString();
-                            // Not awaited, so the details are saved and the menu opens without
-                            // waiting for this update.
-                            uui.UpdateUserInformation(Customer_ID, Name, RegistrationCode, DeviceKey, key, OSName, DeviceName);
+                            // The details are saved and the menu opens only once the server has
+                            // bound the device.
+                            if (!await uui.UpdateUserInformation(Customer_ID, Name, RegistrationCode, DeviceKey, key, OSName, DeviceName))
+                            {
+                                await DisplayAlert("Thông báo", "Mã Code đã được sử dụng hoặc các thông tin bạn nhập không đúng", "OK");
+                                return;
+                            }
                             Application.Current.Properties["RegistrationCode"] = RegistrationCode;
                             Application.Current.Properties["DeviceToken"] = key;
                             Application.Current.Properties["OSName"] = OSName;
