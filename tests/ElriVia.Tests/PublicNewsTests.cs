@@ -1,4 +1,6 @@
+using System.Text.Json.Nodes;
 using ElriViaHost;
+using Xamarin.Forms;
 using Xunit;
 
 namespace ElriVia.Tests
@@ -15,6 +17,15 @@ namespace ElriVia.Tests
             var screen = Tap(host, group);
             return child == null ? screen : Tap(host, child);
         }
+
+        /// <summary>Points the running app at a server address where nothing answers.</summary>
+        static int GoOutOfReach(Host host)
+        {
+            Environment.SetEnvironmentVariable("ELRIVIA_SERVER", Server.Unreachable);
+            return host.Errors.Count;
+        }
+
+        static string AlertOutOfReach(Host host) => host.WaitFor("ALERT Thông báo: Không có kết nối Internet");
 
         [Fact]
         public void PhoneHomeShowsTheGroupsAndOpensWhatIsTapped()
@@ -37,6 +48,31 @@ namespace ElriVia.Tests
             host.Do("back");
             Tap(host, "ads/2.png");
             Assert.Contains("[launcher] https://ads.elrivia.example/ung-dung", host.Output);
+
+            // Pulls to refresh keep one slide timer, which moves the hot news once in five seconds.
+            var list = Find(host.Show(), "list (");
+            host.Do($"refresh {list}");
+            host.Do($"refresh {list}");
+            var carousel = host.Invoke(() => ((NavigationPage)((MasterDetailPage)host.App.MainPage.Navigation.NavigationStack.Last()).Detail).CurrentPage.FindByName<CarouselView>("carouselView"));
+            var moves = 0;
+            host.Invoke(() => { carousel.PropertyChanged += (_, e) => moves += e.PropertyName == "Position" ? 1 : 0; return 0; });
+            host.Do("wait 5.5");
+            Assert.InRange(moves, 1, 2);
+
+            // A video group without items shows no video, and a server out of reach gives the alert.
+            using var noVideo = Server.WithData(json =>
+            {
+                var data = JsonNode.Parse(json)!;
+                data["groups"]!.AsArray().First(g => (int)g!["GroupID"]! == 101)!["_ListNews"] = new JsonArray();
+                return data.ToJsonString();
+            });
+            Environment.SetEnvironmentVariable("ELRIVIA_SERVER", noVideo.Url);
+            var errors = host.Errors.Count;
+            host.Do($"refresh {list}");
+            Assert.Equal(errors, GoOutOfReach(host));
+            host.Do($"refresh {list}");
+            AlertOutOfReach(host);
+            Assert.Equal(errors, host.Errors.Count);
         }
 
         [Fact]
@@ -54,6 +90,10 @@ namespace ElriVia.Tests
             var list = Tap(host, "label(26): VĂN HÓA");
             Assert.Contains("== VĂN HÓA", list);
             Assert.Contains("Văn hóa: Cảng biển - bản tin số 4", list);
+            var errors = GoOutOfReach(host);
+            Tap(host, "Văn hóa: Cảng biển - bản tin số 4");
+            AlertOutOfReach(host);
+            Assert.Equal(errors, host.Errors.Count);
         }
 
         [Fact]
@@ -124,6 +164,11 @@ namespace ElriVia.Tests
             Assert.Contains("Bài viết rất hay", mail);
             Tap(host, "button: up_arrow.png");
             Assert.Contains("[scroll] to gohome", host.Output);
+
+            var errors = GoOutOfReach(host);
+            Tap(host, "label(17): Thời sự: Nông nghiệp sạch - bản tin số 6");
+            AlertOutOfReach(host);
+            Assert.Equal(errors, host.Errors.Count);
         }
 
         [Fact]
@@ -148,8 +193,13 @@ namespace ElriVia.Tests
             Assert.Contains("Image_info/hd5.jpg", guide);
             host.Do("wait 5.5");
             Assert.Contains("carousel (5 items, at 2)", host.Show());
+            var slider = host.Invoke(() => host.App.MainPage.Navigation.NavigationStack.OfType<Views.InfoPage>().Last().FindByName<CarouselView>("imgSlider"));
             Tap(host, "Về trang chủ");
             Assert.Contains("== TIN THỜI SỰ", host.WaitFor("== TIN THỜI SỰ"));
+            // The guide's images stop once it is left.
+            var position = host.Invoke(() => slider.Position);
+            host.Do("wait 5.5");
+            Assert.Equal(position, host.Invoke(() => slider.Position));
         }
 
         [Fact]
@@ -173,6 +223,17 @@ namespace ElriVia.Tests
             host.Do($"type {Find(mail, "editor")} Nội dung góp ý");
             Assert.DoesNotContain("under the popup", Tap(host, "Gửi email"));
             Assert.Contains("[email] to=gopy@elrivia.example subject=Góp ý body=Nội dung góp ý", host.Output);
+
+            // Out of reach, the contact popup dials its own number and the feedback popup opens as it is.
+            var errors = GoOutOfReach(host);
+            host.Do("drawer");
+            Tap(host, "+ Liên hệ");
+            Tap(host, "Gọi điện");
+            Assert.Contains("[dial] 0200.000.000", host.Output);
+            host.Do("drawer");
+            Tap(host, "+ Email góp ý");
+            Assert.Contains("Gửi email", host.WaitFor("Gửi email"));
+            Assert.Equal(errors, host.Errors.Count);
         }
 
         [Fact]

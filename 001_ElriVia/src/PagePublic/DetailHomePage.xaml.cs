@@ -39,15 +39,25 @@ namespace ElriVia.PagePublic
         public async void LoadData(string DocumentID)
         {
             string Connect = ConfigConnect.PublicConnect();
-            HttpClient client = new HttpClient();
+            using var client = new HttpClient();
             var urlFind = Connect + "ApiPublic/GetDetailDocument?DocumentID=" + DocumentID;
 
-            var response = await client.GetAsync(urlFind);
-            string responseStr = response.Content.ReadAsStringAsync().Result.ToString();
-            List<NewsModel> model = JsonConvert.DeserializeObject<List<NewsModel>>(responseStr);
-            // Only the first element of the response is used. Title, share link, bindings and body
-            // all come from model[0], so an empty array fails here.
-            Mylayout.BindingContext = model[0];
+            List<NewsModel> model;
+            try
+            {
+                var response = await client.GetAsync(urlFind);
+                string responseStr = response.Content.ReadAsStringAsync().Result.ToString();
+                model = JsonConvert.DeserializeObject<List<NewsModel>>(responseStr);
+                // Only the first element of the response is used. Title, share link, bindings and
+                // body all come from model[0], so a failed request, an error body or an empty
+                // array ends here with the alert.
+                Mylayout.BindingContext = model[0];
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+                return;
+            }
             uri = model[0].LinkShare;
             Title = model[0].TypeName;
 
@@ -421,7 +431,7 @@ namespace ElriVia.PagePublic
         public async Task<List<NewsModel>> GetItemsAnotherAsync(string DocumentID)
         {
             string Connect = ConfigConnect.PublicConnect();
-            HttpClient client = new HttpClient();
+            using var client = new HttpClient();
             // Always requests page 1 with 8 items, whatever the DocumentID is. Once the two
             // skipped items and the current article are taken out, fewer than four related items
             // can be left.

@@ -17,7 +17,7 @@ namespace ElriVia.PagePublic
         public async Task<List<NewsModel>> GetItemsAsync(int pageIndex, int pageSize, int CategoryID)
         {
             string api_connect = ConfigConnect.PublicConnect();
-            HttpClient _client = new HttpClient();
+            using var _client = new HttpClient();
             // The integer arguments are appended to the query string as they are, with no
             // escaping. The server decides what page 0 or a negative page means.
             string weburl = api_connect + "ApiPublic/GetListNewsByCategory?PageIndex=" + pageIndex + "&PageSize=" + pageSize + "&CategoryID=" + CategoryID;

@@ -39,7 +39,7 @@ namespace ElriVia.PagePublic
                         // complete.
                         if (offset < PageSize && offset > 0)
                         {
-                            Task.Delay(300);
+                            await Task.Delay(300);
                             IsBusy = false;
                             return null;
                         }

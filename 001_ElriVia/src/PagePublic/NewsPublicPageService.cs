@@ -31,12 +31,12 @@ namespace ElriVia.PagePublic
             List<NewsModel> posts = JsonConvert.DeserializeObject<List<NewsModel>>(userlist);
             for (int i = 0; i < posts.Count; i++)
             {
-                // Replaces every "t620" in the thumbnail URL with "t230". A null ThumbImage throws
-                // here.
-                posts[i].ThumbImage = posts[i].ThumbImage.Replace("t620", "t230");
+                // Replaces every "t620" in the thumbnail URL with "t230". A null ThumbImage stays
+                // null.
+                posts[i].ThumbImage = posts[i].ThumbImage?.Replace("t620", "t230");
                 // Removes the "(GMT+7)" text but keeps the space before it, so "10:00 (GMT+7)"
                 // becomes "10:00 ".
-                posts[i].PublishDate = posts[i].PublishDate.Replace("(GMT+7)", "");
+                posts[i].PublishDate = posts[i].PublishDate?.Replace("(GMT+7)", "");
             }
             _data = posts;
             // Returns at most pageSize items, whatever the server sent.

@@ -40,7 +40,7 @@ namespace ElriVia.PagePublic
                         // complete, so no request follows.
                         if (offset < PageSize && offset > 0)
                         {
-                            Task.Delay(300);
+                            await Task.Delay(300);
                             IsBusy = false;
                             return null;
                         }

@@ -42,13 +42,22 @@ namespace ElriVia.TabletPublicView
         public async void LoadData(string DocumentID)
         {
             string accessToken = ConfigConnect.PublicConnect();
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             string requestUri = accessToken + "ApiPublic/GetDetailDocument?DocumentID=" + DocumentID;
-            var response = await httpClient.GetAsync(requestUri);
-            var varobj = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result.ToString());
-            // Only the first element of the response is used. An empty list throws here, and
-            // because this method is async void the exception is not returned to any caller.
-            MylayoutTablet.BindingContext = varobj[0];
+            List<NewsModel> varobj;
+            try
+            {
+                var response = await httpClient.GetAsync(requestUri);
+                varobj = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result.ToString());
+                // Only the first element of the response is used. A failed request, an error body
+                // or an empty list ends here with the alert.
+                MylayoutTablet.BindingContext = varobj[0];
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+                return;
+            }
             // Sharing and the feedback e-mail both read uri. Until this line runs, uri is an empty
             // string.
             uri = varobj[0].LinkShare;
@@ -403,7 +412,7 @@ namespace ElriVia.TabletPublicView
         public async Task<List<NewsModel>> GetItemsAnotherAsync(string DocumentID)
         {
             string accessToken =  ConfigConnect.PublicConnect();
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             // Always asks for page 1 with 10 items, whatever DocumentID is. The document is used
             // only to filter the results above.
             string requestUri = accessToken + "ApiPublic/GetListNews?PageIndex=" + 1 + "&PageSize=" + 10;

@@ -36,7 +36,16 @@ namespace ElriVia.TabletPublicView
         /// </summary>
         public async void LoadData(bool isrefresh = false)
         {
-            var groups = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(isrefresh);
+            System.Collections.Generic.List<Models.AllGroupNewsModel> groups;
+            try
+            {
+                groups = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(isrefresh);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+                return;
+            }
             foreach (var group in groups)
             {
                 var news = group._ListNews.ToList();

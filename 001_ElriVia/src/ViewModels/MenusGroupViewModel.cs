@@ -327,14 +327,17 @@ namespace ElriVia.ViewModels
                     {
                         // When the cache file is not there yet, reading is put off by three
                         // seconds, presumably giving it time to be written; if it is still missing
-                        // then, the timer callback throws outside this try block.
+                        // then, the menu is left without those groups.
                         if (!File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "menu_public.json")))
                         {
                             // Returning false makes this a one-shot timer. The callback runs after
-                            // IsBusy has already been reset, so a second load in that window can
-                            // add duplicate groups.
+                            // IsBusy has already been reset, so it clears the groups a second load
+                            // in that window has added.
                             Device.StartTimer(TimeSpan.FromSeconds(3), () =>
                             {
+                                if (!File.Exists(filename))
+                                    return false;
+                                Items.Clear();
                                 using (StreamReader reader = new StreamReader(filename))
                                 {
                                     List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd().ToString());
@@ -423,6 +426,9 @@ namespace ElriVia.ViewModels
                     {
                         Device.StartTimer(TimeSpan.FromSeconds(5), () =>
                         {
+                            if (!File.Exists(filename))
+                                return false;
+                            Items.Clear();
                             using (StreamReader reader = new StreamReader(filename))
                             {
                                 List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd().ToString());
@@ -464,6 +470,9 @@ namespace ElriVia.ViewModels
                     {
                         Device.StartTimer(TimeSpan.FromSeconds(5), () =>
                         {
+                            // A second load within the five seconds starts another timer, so
+                            // each one clears the groups before adding them.
+                            Items.Clear();
                             using (StreamReader reader = new StreamReader(filename))
                             {
                                 List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd().ToString());

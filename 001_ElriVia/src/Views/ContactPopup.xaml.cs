@@ -22,28 +22,33 @@ namespace ElriVia.Views
         }
         public async void LoadInfo()
         {
-             System.Net.Http.HttpClient httpClient = new System.Net.Http.HttpClient();
+            using var httpClient = new System.Net.Http.HttpClient();
             string path = Controls.ConfigConnect.PublicConnect() + "ApiPublic/GetInfoApp";
             httpClient.BaseAddress = new Uri(path);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
-            System.Net.Http.HttpResponseMessage response = await httpClient.GetAsync(path);
-           
-
-            // Only a PhoneNumber entry owned by FENLENIA fills the labels; when several match, the
-            // last one wins.
-            List<Models.InfoAppModel> values = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Models.InfoAppModel>>(response.Content.ReadAsStringAsync().Result.ToString());
-            for (int i = 0; i < values.Count; i++)
+            try
             {
-                if (values[i].Name == "PhoneNumber" && values[i].Owner == "FENLENIA")
+                using System.Net.Http.HttpResponseMessage response = await httpClient.GetAsync(path);
+
+                // Only a PhoneNumber entry owned by FENLENIA fills the labels; when several match,
+                // the last one wins.
+                List<Models.InfoAppModel> values = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Models.InfoAppModel>>(response.Content.ReadAsStringAsync().Result.ToString());
+                for (int i = 0; i < values.Count; i++)
                 {
-                    _number_FENLENIA = values[i].Info;
-                    sdt_ttkt.Text = "Điện thoại: " + values[i].Info;
-                    company_ttkt.Text = values[i].Company;
-                    add_ttkt.Text = values[i].Address;
+                    if (values[i].Name == "PhoneNumber" && values[i].Owner == "FENLENIA")
+                    {
+                        _number_FENLENIA = values[i].Info;
+                        sdt_ttkt.Text = "Điện thoại: " + values[i].Info;
+                        company_ttkt.Text = values[i].Company;
+                        add_ttkt.Text = values[i].Address;
+                    }
                 }
             }
-            // The built-in number is set only after the server reply is parsed, so it is never
-            // used if the request or parsing throws.
+            catch (Exception)
+            {
+            }
+            // The built-in number is used when the server reply has none, or when the request or
+            // parsing fails.
             if(_number_FENLENIA == "")
             {
                 _number_FENLENIA = "0200.000.000";

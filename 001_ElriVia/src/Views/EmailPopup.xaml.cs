@@ -24,7 +24,7 @@ namespace ElriVia.Views
         }
         /// <summary>
         /// Fills EmailTo from the server's Email entries. If no entry named "Email" has owner
-        /// "TTXVN" or "BELVILOR", EmailTo keeps its XAML value.
+        /// "TTXVN" or "BELVILOR", or the request fails, EmailTo keeps its XAML value.
         /// </summary>
         public async void LoadInfo()
         {
@@ -32,10 +32,18 @@ namespace ElriVia.Views
             string addPostRequestUri = ConfigConnect.PublicConnect() + "ApiPublic/GetInfoApp";
             client.BaseAddress = new Uri(addPostRequestUri);
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            // The full URI is passed here, so BaseAddress plays no part in the request.
-            HttpResponseMessage response = await client.GetAsync(addPostRequestUri);
-            string postDataAsString = response.Content.ReadAsStringAsync().Result.ToString();
-            List<InfoAppModel> JSONResult = JsonConvert.DeserializeObject<List<InfoAppModel>>(postDataAsString);
+            List<InfoAppModel> JSONResult;
+            try
+            {
+                // The full URI is passed here, so BaseAddress plays no part in the request.
+                HttpResponseMessage response = await client.GetAsync(addPostRequestUri);
+                string postDataAsString = response.Content.ReadAsStringAsync().Result.ToString();
+                JSONResult = JsonConvert.DeserializeObject<List<InfoAppModel>>(postDataAsString);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             for(int i=0;i<JSONResult.Count;i++)
             {
                 if(JSONResult[i].Name== "Email")

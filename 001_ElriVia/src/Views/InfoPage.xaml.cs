@@ -12,6 +12,8 @@ namespace ElriVia.Views
 	public partial class InfoPage : ContentPage
 	{
         List<ListInfo> imageSources = new List<ListInfo>();
+        Func<bool> slide;
+        bool shown, sliding;
         public InfoPage ()
 		{
 			InitializeComponent();
@@ -27,10 +29,12 @@ namespace ElriVia.Views
             imageSources.Add(new ListInfo { ThumbImageUrl = BaseUrl + "hd5.jpg" });
             // Must run after InitializeComponent, which creates imgSlider.
             imgSlider.ItemsSource = imageSources.ToList();
-            // Runs on the UI thread every 5 s; returning true keeps the timer running for as long
-            // as the app lives, even after the page is left.
-            Device.StartTimer(TimeSpan.FromSeconds(5), () =>
+            // Runs on the UI thread every 5 s while the page is shown: OnAppearing starts it, and
+            // it stops at the first tick after the page is left.
+            slide = () =>
             {
+                if (!shown)
+                    return sliding = false;
 
                 SlidePosition++;
 
@@ -43,7 +47,24 @@ namespace ElriVia.Views
                 }
                 imgSlider.Position = SlidePosition;
                 return true;
-            });
+            };
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            shown = true;
+            if (!sliding)
+            {
+                sliding = true;
+                Device.StartTimer(TimeSpan.FromSeconds(5), slide);
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            shown = false;
         }
 
         private void Button_Clicked(object sender, EventArgs e)

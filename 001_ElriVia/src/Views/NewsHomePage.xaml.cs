@@ -28,7 +28,16 @@ namespace ElriVia.Views
         /// </summary>
         async void LoadData()
         {
-            var groups = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(false);
+            System.Collections.Generic.List<AllGroupNewsModel> groups;
+            try
+            {
+                groups = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(false);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+                return;
+            }
             LoadNewsHomeView.ItemsSource = groups.Where(g => g.GroupID < 99).OrderBy(g => g.Sort).SelectMany(g => g._ListNews).ToList();
         }
 

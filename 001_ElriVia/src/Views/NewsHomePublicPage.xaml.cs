@@ -31,6 +31,7 @@ namespace ElriVia.Views
         int SlideTopic;
         int ADVPosition;
         int hot, _topic, adv, ads, vdi, hotn;
+        bool slidingHot, slidingTopic;
         string videoUrl = "";
         [Obsolete]
         public NewsHomePublicPage()
@@ -55,7 +56,15 @@ namespace ElriVia.Views
         {
             // Cleared first so that reloading does not duplicate menu entries.
             _menupublic.Clear();
-            _data = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(isrefresh);
+            try
+            {
+                _data = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(isrefresh);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+                return;
+            }
 
             for (int i = 0; i < _data.Count(); i++)
             {
@@ -102,10 +111,10 @@ namespace ElriVia.Views
                     ads = 1;
                 }
                 
-                if (_data[i].GroupID == 101)
+                if (_data[i].GroupID == 101 && _data[i]._ListNews.Count > 0)
                 {
-                    // Only the first item of the video group is used, so this group needs at least
-                    // one item.
+                    // Only the first item of the video group is used; an empty group shows no
+                    // video box.
                     videoUrl = _data[i]._ListNews[0].HomeUrl.ToString();
                     VideoImg.Source = _data[i]._ListNews[0].ThumbImageUrl;
                     VideoTitle.Text = _data[i]._ListNews[0].Title;
@@ -234,25 +243,32 @@ namespace ElriVia.Views
                 }
             }
 
-            // The timer keeps running as long as the callback returns true. Each call to LoadData,
-            // including a pull-to-refresh, starts one more timer on the same SlidePosition.
-            Device.StartTimer(TimeSpan.FromSeconds(5), () => //đổi header lên; Update Header
+            // The timer keeps running as long as the callback returns true. It is started by the
+            // first LoadData only; a pull-to-refresh reuses it.
+            if (!slidingHot)
             {
-                SlidePosition++;
-                // Wraps after the last slide. With hot = 5, the positions are 0, 1, 2, 3, 4, then
-                // 0 again; with no slides, or fewer after a refresh, it goes back to 0.
-                if (SlidePosition >= hot)
+                slidingHot = true;
+                Device.StartTimer(TimeSpan.FromSeconds(5), () => //đổi header lên; Update Header
                 {
-                    SlidePosition = 0;
-                }
-                carouselView.Position = SlidePosition;
+                    SlidePosition++;
+                    // Wraps after the last slide. With hot = 5, the positions are 0, 1, 2, 3,
+                    // 4, then 0 again; with no slides, or fewer after a refresh, it goes back
+                    // to 0.
+                    if (SlidePosition >= hot)
+                    {
+                        SlidePosition = 0;
+                    }
+                    carouselView.Position = SlidePosition;
 
-                return true;
-            });
+                    return true;
+                });
+            }
 
-            // Only started when the topic list has items, so the wrap check below can reach zero.
-            if (_topic != 0)
+            // Only started when the topic list has items, so the wrap check below can reach zero,
+            // and only once.
+            if (_topic != 0 && !slidingTopic)
             {
+                slidingTopic = true;
                 Device.StartTimer(TimeSpan.FromSeconds(6), () =>
                 {
                     SlideTopic++;
