@@ -59,6 +59,15 @@ namespace ElriVia.Tests
         {
             var host = LoggedIn();
             InternalTab(host);
+            // An issue that cannot be fetched gives the alert.
+            Environment.SetEnvironmentVariable("ELRIVIA_SERVER", Server.Unreachable);
+            var errors = host.Errors.Count;
+            Tap(host, "Số 7: Bản tin về nhà ở xã hội");
+            Assert.Contains("ALERT Thông báo: Không có kết nối Internet", host.WaitFor("ALERT"));
+            Assert.Equal(errors, host.Errors.Count);
+            host.Do("answer OK");
+            host.Do("back");
+            Environment.SetEnvironmentVariable("ELRIVIA_SERVER", _own.Url);
             var issue = Tap(host, "Số 1: Bản tin về hội nghị");
             issue = host.WaitFor("NHỮNG BÀI TRONG SỐ NÀY");
             Assert.Contains("== Bản tin sáng", issue);

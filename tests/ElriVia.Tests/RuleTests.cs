@@ -52,6 +52,16 @@ namespace ElriVia.Tests
             Assert.Equal(10, page.Count);
             Assert.Equal(Colours.Keys.Order(), page.Select(p => p.Category_ID).Distinct().Order());
             Assert.Equal(8, found.Count);
+
+            // An item without a title keeps its place.
+            using var untitled = Server.WithData(json =>
+            {
+                var data = JsonNode.Parse(json)!;
+                data["primary"]![0]!.AsObject().Remove("Title");
+                return data.ToJsonString();
+            });
+            Environment.SetEnvironmentVariable("ELRIVIA_SERVER", untitled.Url);
+            Assert.Contains(await new NewsPrimaryService().GetItemsAsync(1001, AllChannels, 1, 10), p => p.Title == null);
         }
 
         [Fact]

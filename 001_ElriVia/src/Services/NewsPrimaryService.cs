@@ -26,14 +26,15 @@ namespace ElriVia.Services
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
             var userlist = await response.Content.ReadAsStringAsync();
-            List<PrimaryModel> posts = JsonConvert.DeserializeObject<List<PrimaryModel>>(userlist);
+            // A body of "null" gives an empty page.
+            List<PrimaryModel> posts = JsonConvert.DeserializeObject<List<PrimaryModel>>(userlist) ?? new List<PrimaryModel>();
             for (int i = 0; i < posts.Count; i++)
             {
                 // Removes only exact runs of three spaces. Six spaces are removed entirely, while
-                // four leave one behind.
-                posts[i].Title = posts[i].Title.Replace("   ", "").ToString();
+                // four leave one behind. A missing title stays null.
+                posts[i].Title = posts[i].Title?.Replace("   ", "").ToString();
                 // Removes only "\r\n" pairs. A lone "\n" stays.
-                posts[i].Title = posts[i].Title.Replace("\r\n", "").ToString();
+                posts[i].Title = posts[i].Title?.Replace("\r\n", "").ToString();
                 // Assigns a display colour by category ID. IDs not listed keep whatever Color the
                 // server sent. 802 and 803 both map to "Red".
                 if (posts[i].Category_ID == 800)

@@ -27,7 +27,7 @@ namespace ElriVia.Services
         public async Task<List<PrimaryModel>> SearchKeyword(int Cus, string Category, string Title, string FromDate, string EndDate, int pageIndex, int pageSize)
         {
             string api_connect = ConfigConnect.PublicConnect();
-            HttpClient client = new HttpClient();
+            using var client = new HttpClient();
 
             // Every call waits two seconds before the request starts, so a search never returns
             // sooner than that.
@@ -48,19 +48,19 @@ namespace ElriVia.Services
 
             HttpContent _data_2 = new StringContent(json);
             _data_2.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-            var Service = client.PostAsync(link, _data_2).Result;
+            var Service = await client.PostAsync(link, _data_2);
             // A non-success status throws HttpRequestException, so callers get an exception rather
             // than an empty list.
             Service.EnsureSuccessStatusCode();
-            // Every returned item needs a non-null Title, or the Replace calls below throw.
-            List<PrimaryModel> _data = JsonConvert.DeserializeObject<List<PrimaryModel>>(await Service.Content.ReadAsStringAsync());
+            // A body of "null" gives no results, and a missing title stays null.
+            List<PrimaryModel> _data = JsonConvert.DeserializeObject<List<PrimaryModel>>(await Service.Content.ReadAsStringAsync()) ?? new List<PrimaryModel>();
 
             for (int i = 0; i < _data.Count; i++)
             {
                 // Removes runs of exactly three spaces, so "a    b" (four spaces) becomes "a b".
-                _data[i].Title = _data[i].Title.Replace("   ", "").ToString();
+                _data[i].Title = _data[i].Title?.Replace("   ", "").ToString();
                 // Only the "\r\n" pair is removed. A lone "\n" stays in the title.
-                _data[i].Title = _data[i].Title.Replace("\r\n", "").ToString();
+                _data[i].Title = _data[i].Title?.Replace("\r\n", "").ToString();
 
                 #region Color
                 // Only IDs 800 to 806 get a colour here, and 802 and 803 both get "Red". Any other
@@ -101,7 +101,7 @@ namespace ElriVia.Services
         public async Task<List<PrimaryModel>> SearchKeyword_2(int Cus, string Category, string Title, string FromDate, string EndDate, int pageIndex, int pageSize)
         {
             string api_connect = ConfigConnect.PublicConnect();
-            HttpClient client = new HttpClient();
+            using var client = new HttpClient();
 
             await Task.Delay(6000);
 
@@ -119,14 +119,14 @@ namespace ElriVia.Services
 
             HttpContent _data_2 = new StringContent(json);
             _data_2.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-            var Service = client.PostAsync(link, _data_2).Result;
+            var Service = await client.PostAsync(link, _data_2);
             Service.EnsureSuccessStatusCode();
-            List<PrimaryModel> _data = JsonConvert.DeserializeObject<List<PrimaryModel>>(await Service.Content.ReadAsStringAsync());
+            List<PrimaryModel> _data = JsonConvert.DeserializeObject<List<PrimaryModel>>(await Service.Content.ReadAsStringAsync()) ?? new List<PrimaryModel>();
 
             for (int i = 0; i < _data.Count; i++)
             {
-                _data[i].Title = _data[i].Title.Replace("   ", "").ToString();
-                _data[i].Title = _data[i].Title.Replace("\r\n", "").ToString();
+                _data[i].Title = _data[i].Title?.Replace("   ", "").ToString();
+                _data[i].Title = _data[i].Title?.Replace("\r\n", "").ToString();
 
                 #region Color
                 if (_data[i].Category_ID == 800)

@@ -84,6 +84,7 @@ namespace ElriVia.ViewModels
                     // requested.
                     if(number> 0)
                     {
+                        IsBusy = false;
                         return null;
                     }
                     else

@@ -115,6 +115,7 @@ namespace ElriVia.ViewModels
                     // With 16 items page 3 is requested; with 13 items nothing is.
                     if(number<8 && number> 0)
                     {
+                        IsBusy = false;
                         return null;
                     }
                     else

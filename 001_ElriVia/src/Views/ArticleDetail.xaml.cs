@@ -46,16 +46,25 @@ namespace ElriVia.Views
             string geturl = ConfigConnect.Connect();
             string content = "";
             string url = geturl + "api/GetArticleDetail?ArticleId=" + ID;
-            var client = new HttpClient();
+            using var client = new HttpClient();
             client.BaseAddress = new Uri(url);
             client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
-            var response = await client.GetAsync(url);
-            content = await response.Content.ReadAsStringAsync();
-
-            // Items[0] is assumed to exist. An empty array throws an index error, and a null or
-            // non-array body makes Items null or throws in the deserializer.
-            List<PrimaryModel> Items = JsonConvert.DeserializeObject<List<PrimaryModel>>(content);
+            // Items[0] is assumed to exist. An empty array throws an index error, and a null body
+            // makes Items null. A failed request or an error status ends here with the alert.
+            List<PrimaryModel> Items;
+            try
+            {
+                var response = await client.GetAsync(url);
+                response.EnsureSuccessStatusCode();
+                content = await response.Content.ReadAsStringAsync();
+                Items = JsonConvert.DeserializeObject<List<PrimaryModel>>(content);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+                return;
+            }
              var _count = Items.Count;
             // The item count is stored as a string, not a number.
             Application.Current.Properties["Article_Confirm"] = _count.ToString();
