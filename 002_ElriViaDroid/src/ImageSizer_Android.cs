@@ -22,9 +22,13 @@ namespace ElriVia.Droid
             {
                 try {
                     var imageUrl = new Java.Net.URL(fileName);
-                    // Downloads and decodes the whole image off the calling thread. Any failure
-                    // falls through to a 0×0 size.
-                    var imageBitmap = await Task.Run(() => BitmapFactory.DecodeStream(imageUrl.OpenConnection().InputStream));
+                    // Downloads and decodes the whole image off the calling thread, then closes
+                    // the stream. Any failure falls through to a 0×0 size.
+                    var imageBitmap = await Task.Run(() =>
+                    {
+                        using (var stream = imageUrl.OpenConnection().InputStream)
+                            return BitmapFactory.DecodeStream(stream);
+                    });
                     double width = imageBitmap.Width;
                     double height = imageBitmap.Height;
                     return new Size(width, height);
