@@ -135,6 +135,20 @@ namespace ElriVia.Tests
             throw new Xunit.Sdk.XunitException($"\"{text}\" is in no numbered element:\n{screen}");
         }
 
+        /// <summary>Points the running app at a server address where nothing answers; returns the errors so far.</summary>
+        protected static int GoOutOfReach(Host host)
+        {
+            Environment.SetEnvironmentVariable("ELRIVIA_SERVER", Server.Unreachable);
+            return host.Errors.Count;
+        }
+
+        /// <summary>Asserts that the app's alert for a failed request shows.</summary>
+        protected static void AlertOutOfReach(Host host)
+        {
+            const string alert = "ALERT Thông báo: Không có kết nối Internet";
+            Assert.Contains(alert, host.WaitFor(alert));
+        }
+
         /// <summary>Taps the element that holds the text, once the screen shows it.</summary>
         protected static string Tap(Host host, string text) => host.Do($"tap {Find(host.WaitFor(text), text)}");
     }

@@ -60,10 +60,9 @@ namespace ElriVia.Tests
             var host = LoggedIn();
             InternalTab(host);
             // An issue that cannot be fetched gives the alert.
-            Environment.SetEnvironmentVariable("ELRIVIA_SERVER", Server.Unreachable);
-            var errors = host.Errors.Count;
+            var errors = GoOutOfReach(host);
             Tap(host, "Số 7: Bản tin về nhà ở xã hội");
-            Assert.Contains("ALERT Thông báo: Không có kết nối Internet", host.WaitFor("ALERT"));
+            AlertOutOfReach(host);
             Assert.Equal(errors, host.Errors.Count);
             host.Do("answer OK");
             host.Do("back");

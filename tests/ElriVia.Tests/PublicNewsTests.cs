@@ -18,15 +18,6 @@ namespace ElriVia.Tests
             return child == null ? screen : Tap(host, child);
         }
 
-        /// <summary>Points the running app at a server address where nothing answers.</summary>
-        static int GoOutOfReach(Host host)
-        {
-            Environment.SetEnvironmentVariable("ELRIVIA_SERVER", Server.Unreachable);
-            return host.Errors.Count;
-        }
-
-        static string AlertOutOfReach(Host host) => host.WaitFor("ALERT Thông báo: Không có kết nối Internet");
-
         [Fact]
         public void PhoneHomeShowsTheGroupsAndOpensWhatIsTapped()
         {

@@ -85,7 +85,7 @@ namespace ElriVia.Tests
                 // the server stays out of reach.
                 host = Start(server: Server.Unreachable);
                 Tap(host, "Không có kết nối");
-                Assert.Contains("ALERT Thông báo: Không có kết nối Internet", host.WaitFor("ALERT"));
+                AlertOutOfReach(host);
                 host.Do("answer OK");
                 host.Do("wait 5.5");
                 Assert.Equal(errors, host.Errors.Count);
