@@ -1,150 +1,198 @@
-using FFImageLoading.Forms;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Xam.Forms.VideoPlayer;
+
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ElriVia.Data;
+using ElriVia.Helpers;
+using Xamarin.Forms.Extended;
+using FFImageLoading.Forms;
 
 namespace ElriVia.TabletPublicView
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsHomePublicTablet : ContentPage
     {
-        private void __InitComponentRuntime() {
-            // Loading the XAML registers the x:Name entries, so it has to run before any
-            // FindByName call below.
-            Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::ElriVia.TabletPublicView.NewsHomePublicTablet));
-            // Each lookup must match an x:Name in the XAML. A name missing from the XAML leaves
-            // its field null, and an element of another type makes the cast throw.
-            NewsList = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ListView>(this, "NewsList");
-            frm_hotnnews = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Frame>(this, "frm_hotnnews");
-            carouselView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.CarouselView>(this, "carouselView");
-            indicatorView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.IndicatorView>(this, "indicatorView");
-            stl_1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_1");
-            lblgroup1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup1");
-            lblname1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname1");
-            rpt1 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt1");
-            stl_10 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_10");
-            lblgroup10 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup10");
-            lblname10 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname10");
-            frm_hotnnews_topic = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Frame>(this, "frm_hotnnews_topic");
-            carouselView_Topic = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.CarouselView>(this, "carouselView_Topic");
-            indicatorView_Topic = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.IndicatorView>(this, "indicatorView_Topic");
-            stl_2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_2");
-            lblgroup2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup2");
-            lblname2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname2");
-            rpt2 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt2");
-            stl_3 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_3");
-            lblgroup3 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup3");
-            lblname3 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname3");
-            rpt3 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt3");
-            stl_9 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_9");
-            lblgroup9 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup9");
-            lblname9 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname9");
-            Videolayout = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "Videolayout");
-            imageshow = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.AbsoluteLayout>(this, "imageshow");
-            VideoImg = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Image>(this, "VideoImg");
-            VideoTitle = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "VideoTitle");
-            rpt9 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt9");
-            stl_4 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_4");
-            lblgroup4 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup4");
-            lblname4 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname4");
-            rpt4 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt4");
-            stl_5 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_5");
-            lblgroup5 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup5");
-            lblname5 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname5");
-            rpt5 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt5");
-            stl_6 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_6");
-            lblgroup6 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup6");
-            lblname6 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname6");
-            rpt6 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt6");
-            stl_7 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_7");
-            lblgroup7 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup7");
-            lblname7 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname7");
-            rpt7 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt7");
-            stl_8 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "stl_8");
-            lblgroup8 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblgroup8");
-            lblname8 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Label>(this, "lblname8");
-            rpt8 = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::ElriVia.Helpers.RepeaterView>(this, "rpt8");
-            ADSlayout = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.StackLayout>(this, "ADSlayout");
-            ViewADS = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.CarouselView>(this, "ViewADS");
+        public NewsHomePublicTablet()
+        {
+            InitializeComponent();
+            carouselView.ItemTemplate = CreateHotNewsItemTemplate();
+            carouselView_Topic.ItemTemplate = CreateTopicItemTemplate();
+            ViewADS.ItemTemplate = CreateAdsItemTemplate();
+            NewsList.ItemTemplate = new DataTemplate(() => new br { parentValues = new object[] { this } }.LoadDataTemplate());
+            foreach (var rpt in new[] { rpt1, rpt2, rpt3, rpt4, rpt5, rpt6, rpt7, rpt8 })
+                rpt.ItemTemplate = CreateNewsItemTemplate();
+            rpt9.ItemTemplate = new DataTemplate(CreateVideoItemCell);
+            Title = "TIN THỜI SỰ ";
+            LoadData(false);
         }
 
-        private DataTemplate CreateHotNewsItemTemplate()
+        /// <summary>
+        /// Shows the same groups as the phone page, from the same 40-minute cache: hot news (100),
+        /// ads (102), the first video (101), sections by Sort 1-9 and the topic carousel (Sort 10),
+        /// then the paged latest news.
+        /// </summary>
+        public async void LoadData(bool isrefresh = false)
         {
-            // The factory runs once for each item view the carousel creates. Each card therefore
-            // gets its own controls and tap recognizer, bound to that item's ThumbImageUrl, ID and
-            // Title.
+            System.Collections.Generic.List<Models.AllGroupNewsModel> groups;
+            try
+            {
+                groups = await new PagePublic.NewsHomePublicPageService().GetItemsAnotherAsync(isrefresh);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+                return;
+            }
+            foreach (var group in groups)
+            {
+                var news = group._ListNews.ToList();
+                if (group.GroupID == 100)
+                {
+                    news.ForEach(n => n.ThumbImageUrl = n.ThumbImageUrl.Replace("t230", "t620"));
+                    carouselView.ItemsSource = news;
+                    frm_hotnnews.IsVisible = news.Count != 0;
+                }
+                if (group.GroupID == 102)
+                {
+                    ViewADS.ItemsSource = news;
+                    ADSlayout.IsVisible = true;
+                }
+                if (group.GroupID == 101 && news.Count != 0)
+                {
+                    VideoImg.Source = news[0].ThumbImageUrl;
+                    VideoTitle.Text = news[0].Title;
+                    Videolayout.BindingContext = news[0];
+                    Videolayout.IsVisible = true;
+                }
+                if (group.Sort < 1 || group.Sort > 10)
+                    continue;
+                var name = this.FindByName<Label>("lblname" + group.Sort);
+                name.Text = group.GroupName.ToUpper();
+                this.FindByName<Label>("lblgroup" + group.Sort).Text = group.GroupID + "," + name.Text;
+                this.FindByName<StackLayout>("stl_" + group.Sort).IsVisible = news.Count != 0;
+                if (group.Sort == 10)
+                {
+                    carouselView_Topic.ItemsSource = news;
+                    frm_hotnnews_topic.IsVisible = news.Count != 0;
+                }
+                else
+                    this.FindByName<RepeaterView>("rpt" + group.Sort).ItemsSource = news;
+            }
+            BindingContext = new PagePublic.NewsPublicPageViewModel();
+        }
+
+        async Task OpenWhenOnline(Func<Page> page)
+        {
+            if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+                await Application.Current.MainPage.DisplayAlert("Thông báo", "Không có kết nối Internet", "OK");
+            else
+                await Navigation.PushAsync(page());
+        }
+
+        async void TapGestureRecognizer_HotNews(object sender, EventArgs e) =>
+            await OpenWhenOnline(() => new DetailHomePage(((TappedEventArgs)e).Parameter.ToString()));
+
+        async void Reapter_Tapped(object sender, EventArgs e) =>
+            await OpenWhenOnline(() => new DetailHomePage(((TappedEventArgs)e).Parameter.ToString()));
+
+        async void TapGestureRecognizer_Video(object sender, EventArgs e) =>
+            await OpenWhenOnline(() => new ViewsNews.PlayVideoPage(new UriVideoSource { Uri = ((TappedEventArgs)e).Parameter.ToString() }));
+
+        void TapGestureRecognizer_Topic(object sender, EventArgs e) =>
+            Xamarin.Essentials.Launcher.OpenAsync(((TappedEventArgs)e).Parameter.ToString());
+
+        async void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            if (!(e.SelectedItem is Models.NewsModel news))
+                return;
+            await OpenWhenOnline(() => new DetailHomePage(news.DocumentID));
+            ((ListView)sender).SelectedItem = null;
+        }
+
+        void NewsList_Refreshing(object sender, EventArgs e)
+        {
+            LoadData(true);
+            NewsList.EndRefresh();
+        }
+
+        async void ListCategory_Tapped(object sender, EventArgs e)
+        {
+            var tag = ((TapGestureRecognizer)((Grid)sender).GestureRecognizers[0]).CommandParameter.ToString().Split(',');
+            await Navigation.PushAsync(new ListByCategoryPublicTablet(Convert.ToInt32(tag[0]), tag[1]));
+        }
+
+        private DataTemplate CreateTopicItemTemplate()
+        {
+            // The factory runs once per item, so each card gets its own views and tap recognizer.
             return new DataTemplate(() =>
             {
-                // AspectFill crops the picture so that it fills the whole card without
-                // letterboxing.
-                var image = new CachedImage { StyleId = "_image", Aspect = Aspect.AspectFill };
-                image.SetBinding(CachedImage.SourceProperty, "ThumbImageUrl");
-                AbsoluteLayout.SetLayoutFlags(image, AbsoluteLayoutFlags.All);
-                // With all flags proportional, a size of 1 x 1 fills the parent. The position of 1
-                // then has no effect: on an 800-wide card, x = (800 - 800) * 1 = 0.
-                AbsoluteLayout.SetLayoutBounds(image, new Rectangle(1, 1, 1, 1));
+                var topicImage = new CachedImage();
+                topicImage.SetBinding(CachedImage.SourceProperty, "ThumbImageUrl");
 
-                var tap = new TapGestureRecognizer();
-                tap.Tapped += TapGestureRecognizer_HotNews;
-                // The tap handler gets the tapped item's ID as the event parameter, so it knows
-                // which story to open.
-                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "ID");
-                image.GestureRecognizers.Add(tap);
+                var topicTap = new TapGestureRecognizer();
+                topicTap.Tapped += TapGestureRecognizer_Topic;
+                // The handler gets this item's HomeUrl through the sender's CommandParameter,
+                // since the event has no item argument.
+                topicTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "HomeUrl");
+                topicImage.GestureRecognizers.Add(topicTap);
 
-                var title = new Label
+                var imageContainer = new AspectRatioContainer();
+                // Proportional bounds give the image the full width and the top 80% of the card's
+                // height. On a 300-unit-tall card the image is 240 tall.
+                AbsoluteLayout.SetLayoutBounds(imageContainer, new Rectangle(0, 0, 1, 0.8));
+                AbsoluteLayout.SetLayoutFlags(imageContainer, AbsoluteLayoutFlags.All);
+                imageContainer.SetValue(ContentView.ContentProperty, topicImage);
+
+                object boldFont;
+                // Page resources take precedence over application resources. If neither defines
+                // the font, FontFamily stays null. App.xaml's fonts are OnPlatform<string> values.
+                if (!Resources.TryGetValue("BoldRobotoFont", out boldFont))
+                    Application.Current.Resources.TryGetValue("BoldRobotoFont", out boldFont);
+
+                var titleLabel = new Label
                 {
-                    FontSize = 32,
+                    FontSize = 24,
                     LineHeight = 1.2,
                     LineBreakMode = LineBreakMode.TailTruncation,
-                    MaxLines = 3,
-                    TextColor = Color.White,
+                    MaxLines = 2,
+                    TextColor = Color.Black,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
-                    VerticalTextAlignment = TextAlignment.Center
+                    VerticalTextAlignment = TextAlignment.Center,
+                    FontFamily = (OnPlatform<string>)boldFont
                 };
-                title.SetBinding(Label.TextProperty, "Title");
-                Grid.SetRow(title, 0);
-                object boldFont;
-                // Page resources are checked before application resources. If neither defines the
-                // key, the platform's default font stays. App.xaml's fonts are OnPlatform<string>
-                // values.
-                if (Resources.TryGetValue("BoldRobotoFont", out boldFont)
-                    || (Application.Current != null && Application.Current.Resources.TryGetValue("BoldRobotoFont", out boldFont)))
-                {
-                    title.FontFamily = (OnPlatform<string>)boldFont;
-                }
+                titleLabel.SetBinding(Label.TextProperty, "Title");
+                Grid.SetRow(titleLabel, 0);
 
-                // A single star row lets the title take the full height of the overlay, and the
-                // label centres its text vertically.
-                var grid = new Grid();
-                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-                grid.Children.Add(title);
+                var titleGrid = new Grid();
+                titleGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+                titleGrid.Children.Add(titleLabel);
 
-                // The top margin of 15 keeps the first line of the title off the top edge of the
-                // dark strip.
                 var titleStack = new StackLayout
                 {
                     Orientation = StackOrientation.Vertical,
-                    Margin = new Thickness(10, 15, 10, 0),
+                    Margin = new Thickness(10, 10, 10, 0),
                     BackgroundColor = Color.Transparent
                 };
-                AbsoluteLayout.SetLayoutFlags(titleStack, AbsoluteLayoutFlags.All);
-                AbsoluteLayout.SetLayoutBounds(titleStack, new Rectangle(1, 1, 1, 1));
-                titleStack.Children.Add(grid);
+                titleStack.Children.Add(titleGrid);
 
-                var viewControls = new AbsoluteLayout
-                {
-                    StyleId = "ViewControls",
-                    BackgroundColor = new Color(0, 0, 0, 0.4)
-                };
-                // The y of 1 with a height of 0.3 anchors the strip to the bottom. On a 600-high
-                // card the strip is 180 high and starts at y = (600 - 180) * 1 = 420.
-                AbsoluteLayout.SetLayoutBounds(viewControls, new Rectangle(1, 1, 1, 0.3));
-                AbsoluteLayout.SetLayoutFlags(viewControls, AbsoluteLayoutFlags.All);
-                viewControls.Children.Add(titleStack);
+                var viewControlsTopic = new AbsoluteLayout { StyleId = "ViewControls_Topic" };
+                // With proportional position 1,1, this 0.2-high band sits flush with the bottom
+                // edge. On a 300-unit-tall card it is 60 tall, starting at 240, just under the
+                // image.
+                AbsoluteLayout.SetLayoutBounds(viewControlsTopic, new Rectangle(1, 1, 1, 0.2));
+                AbsoluteLayout.SetLayoutFlags(viewControlsTopic, AbsoluteLayoutFlags.All);
+                viewControlsTopic.Children.Add(titleStack);
 
-                // Later children are drawn above earlier ones, so the overlay is added after the
-                // image to sit on top of the picture.
-                var layout = new AbsoluteLayout();
-                layout.Children.Add(image);
-                layout.Children.Add(viewControls);
-                return layout;
+                var topicLayout = new AbsoluteLayout();
+                AbsoluteLayout.SetLayoutFlags(topicLayout, AbsoluteLayoutFlags.All);
+                AbsoluteLayout.SetLayoutBounds(topicLayout, new Rectangle(1, 1, 1, 1));
+                topicLayout.Children.Add(imageContainer);
+                topicLayout.Children.Add(viewControlsTopic);
+
+                return topicLayout;
             });
         }
     }
