@@ -6,7 +6,7 @@ namespace ElriVia.TabletPublicView
 {
     public partial class NewsHomePublicTablet : global::Xamarin.Forms.ContentPage
     {
-        private sealed partial class br
+        private sealed partial class NewsListItemTemplate
         {
             internal object[] parentValues;
 

@@ -21,7 +21,7 @@ namespace ElriVia.TabletPublicView
             carouselView.ItemTemplate = CreateHotNewsItemTemplate();
             carouselView_Topic.ItemTemplate = CreateTopicItemTemplate();
             ViewADS.ItemTemplate = CreateAdsItemTemplate();
-            NewsList.ItemTemplate = new DataTemplate(() => new br { parentValues = new object[] { this } }.LoadDataTemplate());
+            NewsList.ItemTemplate = new DataTemplate(() => new NewsListItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
             foreach (var rpt in new[] { rpt1, rpt2, rpt3, rpt4, rpt5, rpt6, rpt7, rpt8 })
                 rpt.ItemTemplate = CreateNewsItemTemplate();
             rpt9.ItemTemplate = new DataTemplate(CreateVideoItemCell);

@@ -5,7 +5,7 @@ namespace ElriVia.Views
 {
 	public partial class NewsHomePublicPage : ContentPage
 	{
-		private sealed partial class co
+		private sealed partial class AdsItemTemplate
 		{
 			internal NewsHomePublicPage root;
 
@@ -42,12 +42,12 @@ namespace ElriVia.Views
 			}
 		}
 
-		private sealed partial class cp
+		private sealed partial class NewsListItemTemplate
 		{
 			internal object[] parentValues;
 			internal NewsHomePublicPage root;
 
-			public cp() {
+			public NewsListItemTemplate() {
 			}
 		}
 	}

@@ -10,7 +10,7 @@ namespace ElriVia.Views
 {
     public partial class NewsHomePublicPage : ContentPage
     {
-        private sealed partial class cp
+        private sealed partial class NewsListItemTemplate
         {
             internal object LoadDataTemplate()
             {

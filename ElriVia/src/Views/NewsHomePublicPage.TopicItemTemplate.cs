@@ -1,6 +1,6 @@
 namespace ElriVia.Views {
 public partial class NewsHomePublicPage : global::Xamarin.Forms.ContentPage {
-private sealed partial class cf {
+private sealed partial class TopicItemTemplate {
 /// <summary>
 /// Builds one tile. Its binding context must supply ThumbImageUrl, HomeUrl and Title.
 /// </summary>
@@ -66,7 +66,7 @@ itemLayout.Children.Add(topicLayout);
 return itemLayout;
 }
 }
-private sealed partial class cf {
+private sealed partial class TopicItemTemplate {
 internal object[] parentValues;
 internal NewsHomePublicPage root;
 }

@@ -38,9 +38,9 @@ namespace ElriVia.Views
         {
             InitializeComponent();
             carouselView.ItemTemplate = CreateHotNewsTemplate();
-            carouselView_Topic.ItemTemplate = new DataTemplate(() => new cf { root = this }.LoadDataTemplate());
-            ViewADS.ItemTemplate = new DataTemplate(() => new co { root = this }.LoadDataTemplate());
-            NewsList.ItemTemplate = new DataTemplate(() => new cp { root = this, parentValues = new object[] { this } }.LoadDataTemplate());
+            carouselView_Topic.ItemTemplate = new DataTemplate(() => new TopicItemTemplate { root = this }.LoadDataTemplate());
+            ViewADS.ItemTemplate = new DataTemplate(() => new AdsItemTemplate { root = this }.LoadDataTemplate());
+            NewsList.ItemTemplate = new DataTemplate(() => new NewsListItemTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate());
             foreach (var rpt in new[] { rpt1, rpt2, rpt3, rpt4, rpt5, rpt6, rpt7, rpt8 })
                 rpt.ItemTemplate = CreateNewsItemTemplate();
             rpt9.ItemTemplate = CreateVideoItemTemplate();
