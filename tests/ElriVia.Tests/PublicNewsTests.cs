@@ -219,6 +219,8 @@ namespace ElriVia.Tests
             var errors = GoOutOfReach(host);
             host.Do("drawer");
             Tap(host, "+ Liên hệ");
+            // The popup sets its own number once its request has failed.
+            host.Do("wait 1");
             Tap(host, "Gọi điện");
             Assert.Contains("[dial] 0200.000.000", host.Output);
             host.Do("drawer");
