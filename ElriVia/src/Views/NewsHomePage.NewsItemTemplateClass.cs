@@ -43,25 +43,25 @@ namespace ElriVia.Views
 
             internal object LoadDataTemplate()
             {
-                Grid reapter = new Grid
+                Grid itemGrid = new Grid
                 {
                     RowSpacing = 1,
                     ColumnSpacing = 1
                 };
                 // Fixed 120-unit row; the 100-unit image is centred, leaving about 10 above and
                 // below.
-                reapter.RowDefinitions.Add(new RowDefinition { Height = new GridLength(120) });
+                itemGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(120) });
                 // Star widths split the row about 35:65, thumbnail on the left and text on the
                 // right.
-                reapter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(35, GridUnitType.Star) });
-                reapter.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(65, GridUnitType.Star) });
+                itemGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(35, GridUnitType.Star) });
+                itemGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(65, GridUnitType.Star) });
                 TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
                 // The cell inherits the article as binding context, so the handler receives that
                 // article's ID as the command parameter.
                 tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty, "ID");
                 // Unlike NormalFont, this needs a non-null root or it throws.
                 tapGestureRecognizer.Tapped += root.Reapter_Tapped;
-                reapter.GestureRecognizers.Add(tapGestureRecognizer);
+                itemGrid.GestureRecognizers.Add(tapGestureRecognizer);
                 CachedImage image = new CachedImage
                 {
                     Opacity = 1,
@@ -73,7 +73,7 @@ namespace ElriVia.Views
                 image.SetBinding(CachedImage.SourceProperty, "ThumbImageUrl");
                 Grid.SetRow(image, 0);
                 Grid.SetColumn(image, 0);
-                reapter.Children.Add(image);
+                itemGrid.Children.Add(image);
                 Grid content = new Grid();
                 Grid.SetRow(content, 0);
                 Grid.SetColumn(content, 1);
@@ -81,30 +81,30 @@ namespace ElriVia.Views
                 // remaining quarter.
                 content.RowDefinitions.Add(new RowDefinition { Height = new GridLength(75, GridUnitType.Star) });
                 content.RowDefinitions.Add(new RowDefinition { Height = new GridLength(25, GridUnitType.Star) });
-                Label label1 = new Label
+                Label titleLabel = new Label
                 {
                     TextColor = new Color(0, 0, 0, 1),
-                    FontSize = (double)new FontSizeConverter().ConvertFromInvariantString("17"),
+                    FontSize = 17,
                     Margin = new Thickness(10, 4, 0, 0),
                     FontFamily = NormalFont(),
                     LineBreakMode = LineBreakMode.TailTruncation,
                     MaxLines = 3
                 };
-                label1.SetBinding(Label.TextProperty, "Title");
-                Grid.SetRow(label1, 0);
-                content.Children.Add(label1);
-                Label label = new Label
+                titleLabel.SetBinding(Label.TextProperty, "Title");
+                Grid.SetRow(titleLabel, 0);
+                content.Children.Add(titleLabel);
+                Label dateLabel = new Label
                 {
                     TextColor = Color.Gray,
-                    FontSize = (double)new FontSizeConverter().ConvertFromInvariantString("12"),
+                    FontSize = 12,
                     Margin = new Thickness(10, 0, 0, 0),
                     FontFamily = NormalFont(),
                     LineBreakMode = LineBreakMode.WordWrap
                 };
-                label.SetBinding(Label.TextProperty, "DatePublish");
-                Grid.SetRow(label, 1);
-                content.Children.Add(label);
-                reapter.Children.Add(content);
+                dateLabel.SetBinding(Label.TextProperty, "DatePublish");
+                Grid.SetRow(dateLabel, 1);
+                content.Children.Add(dateLabel);
+                itemGrid.Children.Add(content);
                 // The 5-unit top and bottom margins space entries apart in the list.
                 ViewCell cell = new ViewCell
                 {
@@ -112,7 +112,7 @@ namespace ElriVia.Views
                     {
                         Orientation = StackOrientation.Vertical,
                         Margin = new Thickness(0, 5, 0, 5),
-                        Children = { new StackLayout { Orientation = StackOrientation.Vertical, Children = { reapter } } }
+                        Children = { new StackLayout { Orientation = StackOrientation.Vertical, Children = { itemGrid } } }
                     }
                 };
                 return cell;

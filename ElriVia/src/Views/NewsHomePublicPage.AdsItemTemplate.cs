@@ -13,13 +13,13 @@ namespace ElriVia.Views
 				var tapGestureRecognizer = new TapGestureRecognizer();
 				tapGestureRecognizer.Tapped += root.TapGestureRecognizer_ADV;
 				// The Tapped handler gets the bound HomeUrl through the event's Parameter.
-				tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty, ((IMarkupExtension<BindingBase>)new BindingExtension { Path = "HomeUrl" }).ProvideValue(null));
+				tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty, "HomeUrl");
 
 				var image = new Image {
 					Aspect = Aspect.AspectFit,
 					Margin = new Thickness(10, 10, 10, 10)
 				};
-				image.SetBinding(Image.SourceProperty, ((IMarkupExtension<BindingBase>)new BindingExtension { Path = "ThumbImageUrl" }).ProvideValue(null));
+				image.SetBinding(Image.SourceProperty, "ThumbImageUrl");
 				// Only the image takes taps, so its 10-unit margin does not respond.
 				image.GestureRecognizers.Add(tapGestureRecognizer);
 
