@@ -30,12 +30,12 @@ namespace ElriVia.ViewModels
         public ICommand RegisterCommand { get; set; }
 
         private UserChannelService _dataService = new UserChannelService();
-        private CreateUserInformationRegisterService cuirs = new CreateUserInformationRegisterService();
-        private CreateUserRegisterService curs = new CreateUserRegisterService();
-        private CreateDeviceTokenService cdts = new CreateDeviceTokenService();
-        private CreateDeviceRegisterService cdrs = new CreateDeviceRegisterService();
-        private CreateRegisterCodeService crcs = new CreateRegisterCodeService();
-        private GetUserNameService guns = new GetUserNameService();
+        private CreateUserInformationRegisterService userInformationRegisterService = new CreateUserInformationRegisterService();
+        private CreateUserRegisterService userRegisterService = new CreateUserRegisterService();
+        private CreateDeviceTokenService deviceTokenService = new CreateDeviceTokenService();
+        private CreateDeviceRegisterService deviceRegisterService = new CreateDeviceRegisterService();
+        private CreateRegisterCodeService registerCodeService = new CreateRegisterCodeService();
+        private GetUserNameService userNameService = new GetUserNameService();
        
 
         public UserRegistrationViewModel()
@@ -60,7 +60,7 @@ namespace ElriVia.ViewModels
                 var UserEmail = _email.ToLower();
                 // The next branch runs only when the service replies with the exact string
                 // "false". Any other reply is reported as an existing account.
-                var test_Username = await guns.GetUserName(User_Name);
+                var test_Username = await userNameService.GetUserName(User_Name);
                 if (test_Username == "false")
                 {
                     var rd = new Random();
@@ -100,13 +100,13 @@ namespace ElriVia.ViewModels
                     var Customer_Name = OSName + "_" + UserName;
                     // All six calls are awaited in order, even when an earlier one returns false.
                     // Registration counts as done only when every one returns true.
-                    var resultc = await _dataService.CreateUserChannel(Customer_ID, Service_ID, StartDate, EndDate);
-                    var resultd = await cuirs.CreateUserInformationRegister(Customer_ID, UserName, PhoneNumber, UserEmail, RegistrationCode, SendEmail, IsTTK);
-                    var resulte = await curs.CreateUserRegister(Customer_ID, Customer_Name, UserName, Password, StartDate, EndDate, DateCreated);
-                    var resultf = await cdts.CreateDeviceToken(Customer_ID, OSName, token);
-                    var resultg = await cdrs.CreateDeviceRegister(Customer_ID, DeviceName, DeviceKey);
-                    isValid = await crcs.CreateRegisterCode(RegistrationCode, Customer_ID);
-                    if (resultc && resultd != false && resulte != false && resultf != false && resultg != false && isValid != false)
+                    var channelCreated = await _dataService.CreateUserChannel(Customer_ID, Service_ID, StartDate, EndDate);
+                    var informationCreated = await userInformationRegisterService.CreateUserInformationRegister(Customer_ID, UserName, PhoneNumber, UserEmail, RegistrationCode, SendEmail, IsTTK);
+                    var userCreated = await userRegisterService.CreateUserRegister(Customer_ID, Customer_Name, UserName, Password, StartDate, EndDate, DateCreated);
+                    var tokenCreated = await deviceTokenService.CreateDeviceToken(Customer_ID, OSName, token);
+                    var deviceCreated = await deviceRegisterService.CreateDeviceRegister(Customer_ID, DeviceName, DeviceKey);
+                    isValid = await registerCodeService.CreateRegisterCode(RegistrationCode, Customer_ID);
+                    if (channelCreated && informationCreated != false && userCreated != false && tokenCreated != false && deviceCreated != false && isValid != false)
                     {
                         // These values are stored only on full success. "IsLogged" is kept as the
                         // string "true", which SearchNewsViewModel reads with Convert.ToBoolean.

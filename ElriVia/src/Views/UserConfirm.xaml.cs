@@ -13,9 +13,9 @@ namespace ElriVia.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UserConfirm : ContentPage
     {
-        CreateDeviceTokenService cdts = new CreateDeviceTokenService();
-        CreateDeviceRegisterService cdrs = new CreateDeviceRegisterService();
-        GetUserConfirmationService gucs = new GetUserConfirmationService();
+        CreateDeviceTokenService deviceTokenService = new CreateDeviceTokenService();
+        CreateDeviceRegisterService deviceRegisterService = new CreateDeviceRegisterService();
+        GetUserConfirmationService userConfirmationService = new GetUserConfirmationService();
         /// <summary>
         /// Builds the page with the phone, email and registration code prefilled. isenalbe goes
         /// through Convert.ToBoolean, so any non-zero value shows the three fields and zero hides
@@ -70,12 +70,12 @@ namespace ElriVia.Views
                     string OSName = CrossDeviceInfo.Current.Platform.ToString();
                     string DeviceName = CrossDeviceInfo.Current.DeviceName.ToString();
 
-                    UpdateUserInformationService uui = new UpdateUserInformationService();
+                    UpdateUserInformationService updateUserInformationService = new UpdateUserInformationService();
                     // Assumes Customer_ID was stored earlier as a numeric string. If the key is
                     // missing, the indexer throws; if the value is not a number, int.Parse throws.
                     string CustomerID = Application.Current.Properties["Customer_ID"] as string;
                     int Customer_ID = int.Parse(CustomerID);
-                    var items = await gucs.GetUserConfirmation(Customer_ID, PhoneNumber, Email, RegistrationCode, DeviceName, OSName, DeviceKey);
+                    var items = await userConfirmationService.GetUserConfirmation(Customer_ID, PhoneNumber, Email, RegistrationCode, DeviceName, OSName, DeviceKey);
 
 
 
@@ -108,7 +108,7 @@ namespace ElriVia.Views
                             // This branch is taken when the record has no device bound to it yet.
                             // The values are saved and the menu opens only once the server has
                             // bound the device.
-                            if (!await uui.UpdateUserInformation(Customer_ID, Name, RegistrationCode, DeviceKey, DeviceToken, OSName, DeviceName))
+                            if (!await updateUserInformationService.UpdateUserInformation(Customer_ID, Name, RegistrationCode, DeviceKey, DeviceToken, OSName, DeviceName))
                             {
                                 await DisplayAlert("Thông báo", "Mã Code đã được sử dụng hoặc các thông tin bạn nhập không đúng", "OK");
                                 return;

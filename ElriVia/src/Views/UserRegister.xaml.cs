@@ -11,9 +11,9 @@ namespace ElriVia.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UserRegister : ContentPage
     {
-        private CreateDeviceTokenService cdts = new CreateDeviceTokenService();
-        private CreateDeviceRegisterService cdrs = new CreateDeviceRegisterService();
-        private GetUserConfirmationService gucs = new GetUserConfirmationService();
+        private CreateDeviceTokenService deviceTokenService = new CreateDeviceTokenService();
+        private CreateDeviceRegisterService deviceRegisterService = new CreateDeviceRegisterService();
+        private GetUserConfirmationService userConfirmationService = new GetUserConfirmationService();
         public UserRegister()
         {
             InitializeComponent();
@@ -40,12 +40,12 @@ namespace ElriVia.Views
                     string DeviceKey = Plugin.DeviceInfo.CrossDeviceInfo.Current.Id.ToString();
                     string OSName = Plugin.DeviceInfo.CrossDeviceInfo.Current.Platform.ToString();
                     string DeviceName = Plugin.DeviceInfo.CrossDeviceInfo.Current.DeviceName.ToString();
-                    UpdateUserInformationService uui = new UpdateUserInformationService();
+                    UpdateUserInformationService updateUserInformationService = new UpdateUserInformationService();
                     // Requires "Customer_ID" to be set earlier as a numeric string. Int32.Parse
                     // throws if it is missing or not a number, and the handler has no catch.
                     var CustomerID = Application.Current.Properties["Customer_ID"] as string;
                     int Customer_ID = Int32.Parse(CustomerID);
-                    List<UserInfo> lst = await gucs.GetUserConfirmation(Customer_ID,PhoneNumber,Email,RegistrationCode,DeviceName,OSName,DeviceKey);
+                    List<UserInfo> lst = await userConfirmationService.GetUserConfirmation(Customer_ID,PhoneNumber,Email,RegistrationCode,DeviceName,OSName,DeviceKey);
                     // Only the first returned record is read. An empty list shows the alert.
                     if(lst.Count > 0 && !lst[0].Deleted)
                     {
@@ -69,7 +69,7 @@ namespace ElriVia.Views
                             string key = Plugin.DeviceInfo.CrossDeviceInfo.Current.Id.ToString() + "-" + CustomerID.ToString();
                             // The details are saved and the menu opens only once the server has
                             // bound the device.
-                            if (!await uui.UpdateUserInformation(Customer_ID, Name, RegistrationCode, DeviceKey, key, OSName, DeviceName))
+                            if (!await updateUserInformationService.UpdateUserInformation(Customer_ID, Name, RegistrationCode, DeviceKey, key, OSName, DeviceName))
                             {
                                 await DisplayAlert("Thông báo", "Mã Code đã được sử dụng hoặc các thông tin bạn nhập không đúng", "OK");
                                 return;
