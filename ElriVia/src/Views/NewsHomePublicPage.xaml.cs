@@ -28,9 +28,9 @@ namespace ElriVia.Views
         public List<CategoryPublic> _menupublic = new List<CategoryPublic>();
         private ElriVia.PagePublic.NewsPublicPageViewModel npv;
         int SlidePosition;
-        int SlideTopic;
+        int TopicPosition;
         int ADVPosition;
-        int hot, _topic, adv, ads, vdi, hotn;
+        int hotCount, topicCount, adsCount, hasAds, hasVideo, hasHotNews;
         bool slidingHot, slidingTopic;
         string videoUrl = "";
         [Obsolete]
@@ -87,16 +87,16 @@ namespace ElriVia.Views
                 {
                     carouselView.ItemsSource = _data[i]._ListNews.ToList();
                     
-                    hot = _data[i]._ListNews.Count();
-                    for (int j = 0; j < hot; j++)
+                    hotCount = _data[i]._ListNews.Count();
+                    for (int j = 0; j < hotCount; j++)
                     {
                         // Swaps the thumbnail size token in the URL, "t230" for "t620", so the
                         // slider gets the larger image. Only the first occurrence pattern in the
                         // URL matters; URLs without the token are left unchanged.
                         _data[i]._ListNews[j].ThumbImageUrl = _data[i]._ListNews[j].ThumbImageUrl.Replace("t230", "t620");
                     }
-                    hotn = 1;
-                    if (hot != 0)
+                    hasHotNews = 1;
+                    if (hotCount != 0)
                     {
                         frm_hotnnews.IsVisible = true;
                     }
@@ -105,10 +105,10 @@ namespace ElriVia.Views
                 if (_data[i].GroupID == 102)
                 {
                     ViewADS.ItemsSource = _data[i]._ListNews.ToList();
-                    adv = _data[i]._ListNews.Count();
+                    adsCount = _data[i]._ListNews.Count();
                     // The ads block is shown even when the ads group has no items.
                     ADSlayout.IsVisible = true;
-                    ads = 1;
+                    hasAds = 1;
                 }
                 
                 if (_data[i].GroupID == 101 && _data[i]._ListNews.Count > 0)
@@ -120,7 +120,7 @@ namespace ElriVia.Views
                     VideoTitle.Text = _data[i]._ListNews[0].Title;
                     Videolayout.IsVisible = true;
                     Videolayout.BindingContext = _data[i]._ListNews[0];
-                    vdi = 1;
+                    hasVideo = 1;
                 }
             }
 
@@ -239,7 +239,7 @@ namespace ElriVia.Views
                         stl_10.IsVisible = true;
                         frm_hotnnews_topic.IsVisible = true;
                     }
-                    _topic = _data[i]._ListNews.Count();
+                    topicCount = _data[i]._ListNews.Count();
                 }
             }
 
@@ -251,10 +251,10 @@ namespace ElriVia.Views
                 Device.StartTimer(TimeSpan.FromSeconds(5), () => //đổi header lên; Update Header
                 {
                     SlidePosition++;
-                    // Wraps after the last slide. With hot = 5, the positions are 0, 1, 2, 3,
-                    // 4, then 0 again; with no slides, or fewer after a refresh, it goes back
+                    // Wraps after the last slide. With hotCount = 5, the positions are 0, 1, 2,
+                    // 3, 4, then 0 again; with no slides, or fewer after a refresh, it goes back
                     // to 0.
-                    if (SlidePosition >= hot)
+                    if (SlidePosition >= hotCount)
                     {
                         SlidePosition = 0;
                     }
@@ -266,17 +266,17 @@ namespace ElriVia.Views
 
             // Only started when the topic list has items, so the wrap check below can reach zero,
             // and only once.
-            if (_topic != 0 && !slidingTopic)
+            if (topicCount != 0 && !slidingTopic)
             {
                 slidingTopic = true;
                 Device.StartTimer(TimeSpan.FromSeconds(6), () =>
                 {
-                    SlideTopic++;
-                    if (SlideTopic >= _topic)
+                    TopicPosition++;
+                    if (TopicPosition >= topicCount)
                     {
-                        SlideTopic = 0;
+                        TopicPosition = 0;
                     }
-                    carouselView_Topic.Position = SlideTopic;
+                    carouselView_Topic.Position = TopicPosition;
                     return true;
                 });
             }
