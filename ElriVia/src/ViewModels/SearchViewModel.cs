@@ -107,22 +107,21 @@ namespace ElriVia.ViewModels
                     IsBusy = true;
 
                     // load the next page
-                    int number = Items.Count % 8;                                   //để so sánh số lượng còn lại có nhỏ hơn 8 ko 
+                    int number = Items.Count % PageSize;                                   //để so sánh số lượng còn lại có nhỏ hơn 8 ko 
                     
-                    int page = Items.Count / 8;
+                    int page = Items.Count / PageSize;
                   
-                    // A remainder modulo 8 is always below 8, so any partial page stops loading.
+                    // A remainder modulo PageSize is always below it, so any partial page stops
+                    // loading.
                     // With 16 items page 3 is requested; with 13 items nothing is.
-                    if(number<8 && number> 0)
+                    if(number<PageSize && number> 0)
                     {
                         IsBusy = false;
                         return null;
                     }
                     else
                     {
-                        // The page size of 8 is written out here and must match the modulo above
-                        // and the PageSize used for page 1.
-                        var items = await _dataService.SearchKeyword_2(Cus, Category, Title, Startd, Endd, page = page + 1, 8);
+                        var items = await _dataService.SearchKeyword_2(Cus, Category, Title, Startd, Endd, page = page + 1, PageSize);
                         IsBusy = false;
 
                         return items;
