@@ -46,14 +46,14 @@ namespace ElriVia.Services
             // Example: pageIndex 2 and pageSize 10 append "?pageIndex=2&pageSize=10".
             string link = api_connect + "/ApiPublic/SearchKeyword?pageIndex=" + pageIndex.ToString() + "&pageSize=" + pageSize.ToString();
 
-            HttpContent _data_2 = new StringContent(json);
-            _data_2.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-            var Service = await client.PostAsync(link, _data_2);
+            HttpContent content = new StringContent(json);
+            content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
+            var response = await client.PostAsync(link, content);
             // A non-success status throws HttpRequestException, so callers get an exception rather
             // than an empty list.
-            Service.EnsureSuccessStatusCode();
+            response.EnsureSuccessStatusCode();
             // A body of "null" gives no results, and a missing title stays null.
-            List<PrimaryModel> _data = JsonConvert.DeserializeObject<List<PrimaryModel>>(await Service.Content.ReadAsStringAsync()) ?? new List<PrimaryModel>();
+            List<PrimaryModel> _data = JsonConvert.DeserializeObject<List<PrimaryModel>>(await response.Content.ReadAsStringAsync()) ?? new List<PrimaryModel>();
 
             for (int i = 0; i < _data.Count; i++)
             {
@@ -117,11 +117,11 @@ namespace ElriVia.Services
             var json = Newtonsoft.Json.JsonConvert.SerializeObject(_info);
             string link = api_connect + "/ApiPublic/SearchKeyword?pageIndex=" + pageIndex.ToString() + "&pageSize=" + pageSize.ToString();
 
-            HttpContent _data_2 = new StringContent(json);
-            _data_2.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-            var Service = await client.PostAsync(link, _data_2);
-            Service.EnsureSuccessStatusCode();
-            List<PrimaryModel> _data = JsonConvert.DeserializeObject<List<PrimaryModel>>(await Service.Content.ReadAsStringAsync()) ?? new List<PrimaryModel>();
+            HttpContent content = new StringContent(json);
+            content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
+            var response = await client.PostAsync(link, content);
+            response.EnsureSuccessStatusCode();
+            List<PrimaryModel> _data = JsonConvert.DeserializeObject<List<PrimaryModel>>(await response.Content.ReadAsStringAsync()) ?? new List<PrimaryModel>();
 
             for (int i = 0; i < _data.Count; i++)
             {

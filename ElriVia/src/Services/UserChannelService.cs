@@ -28,10 +28,10 @@ namespace ElriVia.Services
             };
 
             var json = Newtonsoft.Json.JsonConvert.SerializeObject(_info);
-            HttpContent _data_2 = new StringContent(json);
-            _data_2.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
+            HttpContent content = new StringContent(json);
+            content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-            if ((await client.PostAsync(connect + "api/CreateUserChannel", _data_2)).IsSuccessStatusCode)
+            if ((await client.PostAsync(connect + "api/CreateUserChannel", content)).IsSuccessStatusCode)
             {
                 return true;
             }

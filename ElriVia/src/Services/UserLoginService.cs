@@ -24,9 +24,9 @@ namespace ElriVia.Services
             };
 
             var json = Newtonsoft.Json.JsonConvert.SerializeObject(_info);
-            HttpContent _data_2 = new StringContent(json);
-            _data_2.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-            var response_data = await client.PostAsync(connect + "api/UserLogIn", _data_2);
+            HttpContent content = new StringContent(json);
+            content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
+            var response_data = await client.PostAsync(connect + "api/UserLogIn", content);
             // A login answered with a non-success status throws HttpRequestException instead of
             // returning text.
             response_data.EnsureSuccessStatusCode();
