@@ -98,7 +98,7 @@ namespace ElriVia.Services
         /// Same request, title cleanup and colours as SearchKeyword, but it waits six seconds
         /// before sending.
         /// </summary>
-        public async Task<List<PrimaryModel>> SearchKeyword_2(int Cus, string Category, string Title, string FromDate, string EndDate, int pageIndex, int pageSize)
+        public async Task<List<PrimaryModel>> SearchKeywordNextPage(int Cus, string Category, string Title, string FromDate, string EndDate, int pageIndex, int pageSize)
         {
             string api_connect = ConfigConnect.PublicConnect();
             using var client = new HttpClient();

@@ -121,7 +121,7 @@ namespace ElriVia.ViewModels
                     }
                     else
                     {
-                        var items = await _dataService.SearchKeyword_2(Cus, Category, Title, Startd, Endd, page = page + 1, PageSize);
+                        var items = await _dataService.SearchKeywordNextPage(Cus, Category, Title, Startd, Endd, page = page + 1, PageSize);
                         IsBusy = false;
 
                         return items;
