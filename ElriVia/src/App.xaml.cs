@@ -81,7 +81,7 @@ namespace ElriVia
                     {
                         var res = await httpClient.GetAsync(uri);
                         res.EnsureSuccessStatusCode();
-                        var result = res.Content.ReadAsStringAsync().Result.ToString();
+                        var result = res.Content.ReadAsStringAsync().Result;
                         var myData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Menus>>(result);
                         var content = JsonConvert.SerializeObject(myData);
                         // A group without children is saved with "Childs":[] rather than null.
@@ -126,7 +126,7 @@ namespace ElriVia
                             {
                                 var res_TOP = await httpClient_TOP.GetAsync(uri_TOP);
                                 res_TOP.EnsureSuccessStatusCode();
-                                var result_TOP = res_TOP.Content.ReadAsStringAsync().Result.ToString();
+                                var result_TOP = res_TOP.Content.ReadAsStringAsync().Result;
                                 var myData_TOP = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Menus>>(result_TOP);
                                 var content_TOP = JsonConvert.SerializeObject(myData_TOP);
 

@@ -49,7 +49,7 @@ namespace ElriVia.Controls
 
             var message = await client.GetAsync(strUrl);
             // The status code is not checked. The body is parsed whatever it holds.
-            var json = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.List<InfoAppModel>>(message.Content.ReadAsStringAsync().Result.ToString());
+            var json = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.List<InfoAppModel>>(message.Content.ReadAsStringAsync().Result);
 
             // The loop does not stop at a match, so the last matching entry wins.
             for (int i = 0; i < json.Count; i++) 

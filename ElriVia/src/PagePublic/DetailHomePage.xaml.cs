@@ -46,7 +46,7 @@ namespace ElriVia.PagePublic
             try
             {
                 var response = await client.GetAsync(urlFind);
-                string responseStr = response.Content.ReadAsStringAsync().Result.ToString();
+                string responseStr = response.Content.ReadAsStringAsync().Result;
                 model = JsonConvert.DeserializeObject<List<NewsModel>>(responseStr);
                 // Only the first element of the response is used. Title, share link, bindings and
                 // body all come from model[0], so a failed request, an error body or an empty
@@ -440,7 +440,7 @@ namespace ElriVia.PagePublic
             client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             var response = await client.GetAsync(urlFind);
-            string responseStr = response.Content.ReadAsStringAsync().Result.ToString();
+            string responseStr = response.Content.ReadAsStringAsync().Result;
             List<NewsModel> lstNewsModel = JsonConvert.DeserializeObject<List<NewsModel>>(responseStr);
             int c = 0;
             // Skips the first two items of the fetched list, then collects up to four others. c

@@ -24,7 +24,7 @@ namespace ElriVia.PagePublic
             _client.BaseAddress = new Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result.ToString();
+            var userlist = response.Content.ReadAsStringAsync().Result;
             List<NewsModel> posts = JsonConvert.DeserializeObject<List<NewsModel>>(userlist);
             _data = posts;
             // Take(pageSize) caps the result even if the server returns more. For example,

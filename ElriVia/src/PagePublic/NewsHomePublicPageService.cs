@@ -25,7 +25,7 @@ namespace ElriVia.PagePublic
             _client.BaseAddress = new Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result.ToString();
+            var userlist = response.Content.ReadAsStringAsync().Result;
             List<AllGroupNewsModel> posts = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(userlist);
             // The last response is kept in the public _data field.
             _data = posts;
@@ -51,7 +51,7 @@ namespace ElriVia.PagePublic
                 client.BaseAddress = new Uri(uri);
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage res = await client.GetAsync(uri);
-                string result = res.Content.ReadAsStringAsync().Result.ToString();
+                string result = res.Content.ReadAsStringAsync().Result;
                 List<AllGroupNewsModel> postItems = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(result);
                 _data = postItems;
                 // The old row is deleted before saving, so at most one copy is kept. If the
@@ -77,7 +77,7 @@ namespace ElriVia.PagePublic
                     client.BaseAddress = new Uri(uri);
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     HttpResponseMessage res = await client.GetAsync(uri);
-                    string result = res.Content.ReadAsStringAsync().Result.ToString();
+                    string result = res.Content.ReadAsStringAsync().Result;
                     List<AllGroupNewsModel> postItems = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(result);
                     _data = postItems;
                     var mioData = new BELVILORData();
@@ -102,7 +102,7 @@ namespace ElriVia.PagePublic
                         client.BaseAddress = new Uri(uri);
                         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                         HttpResponseMessage res = await client.GetAsync(uri);
-                        string result = res.Content.ReadAsStringAsync().Result.ToString();
+                        string result = res.Content.ReadAsStringAsync().Result;
                         List<AllGroupNewsModel> postItems = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(result);
                         _data = postItems;
                         await App.Database.DeleteNewsAsync();

@@ -27,7 +27,7 @@ namespace ElriVia.PagePublic
             _client.BaseAddress = new Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result.ToString();
+            var userlist = response.Content.ReadAsStringAsync().Result;
             List<NewsModel> posts = JsonConvert.DeserializeObject<List<NewsModel>>(userlist);
             for (int i = 0; i < posts.Count; i++)
             {

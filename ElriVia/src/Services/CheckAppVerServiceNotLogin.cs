@@ -23,7 +23,7 @@ namespace ElriVia.Services
             var weburl = api_connect + "ApiPublic/GetInfoVersionApp?OSName=" + OSName;
             // Unlike the other public getters, this request sets no Accept header.
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result.ToString();
+            var userlist = response.Content.ReadAsStringAsync().Result;
             List<AppModel> posts = JsonConvert.DeserializeObject<List<AppModel>>(userlist);
             _data = posts;
             return _data;

@@ -21,7 +21,7 @@ namespace ElriVia.Services
             _client.BaseAddress = new Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result.ToString();
+            var userlist = response.Content.ReadAsStringAsync().Result;
             List<Menus> posts = JsonConvert.DeserializeObject<List<Menus>>(userlist);
             // Caches the raw response in menu_public.json under local app data. Each call
             // overwrites the file.

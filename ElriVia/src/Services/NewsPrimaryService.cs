@@ -32,9 +32,9 @@ namespace ElriVia.Services
             {
                 // Removes only exact runs of three spaces. Six spaces are removed entirely, while
                 // four leave one behind. A missing title stays null.
-                posts[i].Title = posts[i].Title?.Replace("   ", "").ToString();
+                posts[i].Title = posts[i].Title?.Replace("   ", "");
                 // Removes only "\r\n" pairs. A lone "\n" stays.
-                posts[i].Title = posts[i].Title?.Replace("\r\n", "").ToString();
+                posts[i].Title = posts[i].Title?.Replace("\r\n", "");
                 // Assigns a display colour by category ID. IDs not listed keep whatever Color the
                 // server sent. 802 and 803 both map to "Red".
                 if (posts[i].Category_ID == 800)

@@ -58,9 +58,9 @@ namespace ElriVia.Services
             for (int i = 0; i < _data.Count; i++)
             {
                 // Removes runs of exactly three spaces, so "a    b" (four spaces) becomes "a b".
-                _data[i].Title = _data[i].Title?.Replace("   ", "").ToString();
+                _data[i].Title = _data[i].Title?.Replace("   ", "");
                 // Only the "\r\n" pair is removed. A lone "\n" stays in the title.
-                _data[i].Title = _data[i].Title?.Replace("\r\n", "").ToString();
+                _data[i].Title = _data[i].Title?.Replace("\r\n", "");
 
                 #region Color
                 // Only IDs 800 to 806 get a colour here, and 802 and 803 both get "Red". Any other
@@ -125,8 +125,8 @@ namespace ElriVia.Services
 
             for (int i = 0; i < _data.Count; i++)
             {
-                _data[i].Title = _data[i].Title?.Replace("   ", "").ToString();
-                _data[i].Title = _data[i].Title?.Replace("\r\n", "").ToString();
+                _data[i].Title = _data[i].Title?.Replace("   ", "");
+                _data[i].Title = _data[i].Title?.Replace("\r\n", "");
 
                 #region Color
                 if (_data[i].Category_ID == 800)

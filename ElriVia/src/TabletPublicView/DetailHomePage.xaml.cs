@@ -48,7 +48,7 @@ namespace ElriVia.TabletPublicView
             try
             {
                 var response = await httpClient.GetAsync(requestUri);
-                varobj = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result.ToString());
+                varobj = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result);
                 // Only the first element of the response is used. A failed request, an error body
                 // or an empty list ends here with the alert.
                 MylayoutTablet.BindingContext = varobj[0];
@@ -419,7 +419,7 @@ namespace ElriVia.TabletPublicView
             httpClient.BaseAddress = new Uri(requestUri);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             var response = await httpClient.GetAsync(requestUri);
-            List<NewsModel> varobj = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result.ToString());
+            List<NewsModel> varobj = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result);
             int sl = 0;
             // Starts at index 2, so the first two items of the latest-news page are never shown as
             // related. The current article is skipped too. sl counts added items and the loop

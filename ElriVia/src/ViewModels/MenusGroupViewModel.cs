@@ -289,7 +289,7 @@ namespace ElriVia.ViewModels
 
                         using (StreamReader reader = new StreamReader(filename))
                         {
-                            List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd().ToString());
+                            List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd());
                             //Add the sort Index
                             menugroup.Sort((x, y) => { return x.Sort.CompareTo(y.Sort); });
                             if (menugroup.Count > 0)
@@ -340,7 +340,7 @@ namespace ElriVia.ViewModels
                                 Items.Clear();
                                 using (StreamReader reader = new StreamReader(filename))
                                 {
-                                    List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd().ToString());
+                                    List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd());
                                     //Add the sort Index
                                     menugroup.Sort((x, y) => { return x.Sort.CompareTo(y.Sort); });
 
@@ -381,7 +381,7 @@ namespace ElriVia.ViewModels
                         {
                             using (StreamReader reader = new StreamReader(filename))
                             {
-                                List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd().ToString());
+                                List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd());
                                 //Add the sort Index
                                 menugroup.Sort((x, y) => { return x.Sort.CompareTo(y.Sort); });
 
@@ -431,7 +431,7 @@ namespace ElriVia.ViewModels
                             Items.Clear();
                             using (StreamReader reader = new StreamReader(filename))
                             {
-                                List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd().ToString());
+                                List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd());
                                 //Add the sort Index
                                 menugroup.Sort((x, y) => { return x.Sort.CompareTo(y.Sort); });
 
@@ -475,7 +475,7 @@ namespace ElriVia.ViewModels
                             Items.Clear();
                             using (StreamReader reader = new StreamReader(filename))
                             {
-                                List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd().ToString());
+                                List<Menus> menugroup = JsonConvert.DeserializeObject<List<Menus>>(reader.ReadToEnd());
                                 //Add the sort Index
                                 menugroup.Sort((x, y) => { return x.Sort.CompareTo(y.Sort); });
 

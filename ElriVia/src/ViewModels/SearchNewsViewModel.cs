@@ -81,7 +81,7 @@ namespace ElriVia.ViewModels
                         using (StreamReader sr = new StreamReader(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "menu.json")))
                         {
 
-                            List<ChoiceNews> listMenu = JsonConvert.DeserializeObject<List<ChoiceNews>>(sr.ReadToEnd().ToString());
+                            List<ChoiceNews> listMenu = JsonConvert.DeserializeObject<List<ChoiceNews>>(sr.ReadToEnd());
                             // The entry with Id 5 is dropped from the signed-in menu only.
                             listMenu.RemoveAll(r => r.Id == 5);
                             listMenu.Add(new ChoiceNews() { Id = 0, Name = "-- Các loại tin --" });
@@ -109,7 +109,7 @@ namespace ElriVia.ViewModels
                         using (StreamReader sr = new StreamReader(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "menu_public.json")))
                         {
 
-                            List<ChoiceNews> listMenu = JsonConvert.DeserializeObject<List<ChoiceNews>>(sr.ReadToEnd().ToString());
+                            List<ChoiceNews> listMenu = JsonConvert.DeserializeObject<List<ChoiceNews>>(sr.ReadToEnd());
                             listMenu.Add(new ChoiceNews() { Id = 0, Name = "-- Các loại tin --" });
                             _data = listMenu;
                             for (int i = _data.Count - 1; i >= 0; i--)
@@ -133,7 +133,7 @@ namespace ElriVia.ViewModels
                     using (StreamReader sr = new StreamReader(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "menu_public.json")))
                     {
 
-                        List<ChoiceNews> listMenu = JsonConvert.DeserializeObject<List<ChoiceNews>>(sr.ReadToEnd().ToString());
+                        List<ChoiceNews> listMenu = JsonConvert.DeserializeObject<List<ChoiceNews>>(sr.ReadToEnd());
                         listMenu.Add(new ChoiceNews() { Id = 0, Name = "-- Các loại tin --" });
                         _data = listMenu;
                         for (int i = _data.Count - 1; i >= 0; i--)

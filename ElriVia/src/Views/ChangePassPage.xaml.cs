@@ -27,9 +27,9 @@ namespace ElriVia.Views
                 //so sánh
                 if (txtpassnew.Text == txtrepassnew.Text)
                 {
-                    string p1= txtpassold.Text.ToString().ToLower();
-                    string p2 = txtpassnew.Text.ToString().ToLower();
-                    string p3 = txtrepassnew.Text.ToString().ToLower();
+                    string p1= txtpassold.Text.ToLower();
+                    string p2 = txtpassnew.Text.ToLower();
+                    string p3 = txtrepassnew.Text.ToLower();
 
                     bool newPass = true;
 

@@ -32,7 +32,7 @@ namespace ElriVia.Views
 
                 // Only a PhoneNumber entry owned by FENLENIA fills the labels; when several match,
                 // the last one wins.
-                List<Models.InfoAppModel> values = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Models.InfoAppModel>>(response.Content.ReadAsStringAsync().Result.ToString());
+                List<Models.InfoAppModel> values = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Models.InfoAppModel>>(response.Content.ReadAsStringAsync().Result);
                 for (int i = 0; i < values.Count; i++)
                 {
                     if (values[i].Name == "PhoneNumber" && values[i].Owner == "FENLENIA")

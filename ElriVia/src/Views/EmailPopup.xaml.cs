@@ -37,7 +37,7 @@ namespace ElriVia.Views
             {
                 // The full URI is passed here, so BaseAddress plays no part in the request.
                 HttpResponseMessage response = await client.GetAsync(addPostRequestUri);
-                string postDataAsString = response.Content.ReadAsStringAsync().Result.ToString();
+                string postDataAsString = response.Content.ReadAsStringAsync().Result;
                 JSONResult = JsonConvert.DeserializeObject<List<InfoAppModel>>(postDataAsString);
             }
             catch (Exception)

@@ -25,8 +25,8 @@ namespace ElriVia.Views
             {
                 if (txtEmail.Text.Contains("@"))
                 {
-                    var username = txtUsername.Text.ToString().ToLower();
-                    var email = txtEmail.Text.ToString().ToLower();
+                    var username = txtUsername.Text.ToLower();
+                    var email = txtEmail.Text.ToLower();
                     int r;
                     using (var rng = RandomNumberGenerator.Create())
                     {

@@ -67,7 +67,7 @@ namespace ElriVia.Views
                     {
                         using (StreamReader r = new StreamReader(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "menu_public.json")))
                         {
-                            string jsonFile = r.ReadToEnd().ToString();
+                            string jsonFile = r.ReadToEnd();
                             List<Menus> list_load_menu = JsonConvert.DeserializeObject<List<Menus>>(jsonFile);
                         }
                     }

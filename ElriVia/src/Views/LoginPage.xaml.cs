@@ -52,10 +52,10 @@ namespace ElriVia.Views
             {
                 // The user name is trimmed and lower-cased before sending, so it is compared
                 // without regard to case.
-                string UserName = txtusername.Text.ToString().Trim().ToLower();
+                string UserName = txtusername.Text.Trim().ToLower();
                 // The password is trimmed and lower-cased before sending, so the server compares
                 // it in that form.
-                string _passWord = txtpass.Text.ToString().Trim().ToLower();
+                string _passWord = txtpass.Text.Trim().ToLower();
                 string _result = await userLoginService.UserLogIn(UserName, _passWord);
                 // The server signals rejected credentials with the quoted literal false, quotes
                 // included, so the comparison keeps the escaped quotes; any other reply is treated

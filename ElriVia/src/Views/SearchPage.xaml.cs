@@ -53,7 +53,7 @@ namespace ElriVia.Views
                     activity.IsEnabled = true;
                     activity.IsRunning = true;
                     activity.IsVisible = true;
-                    string title = txttitle.Text.ToString().Trim();
+                    string title = txttitle.Text.Trim();
                     // The dates are sent as month-day-year, while the pickers show day-month-year.
                     var fd = startDatePicker.Date.ToString("MM-dd-yyyy");
                     var td = endDatePicker.Date.ToString("MM-dd-yyyy");

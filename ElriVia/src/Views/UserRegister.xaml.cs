@@ -33,9 +33,9 @@ namespace ElriVia.Views
                 // toward these limits.
                 if(txtEmail.Text.Contains("@") && txtPhoneNumber.Text.Length > 9 && txtPhoneNumber.Text.Length < 12 && txtRegistrationCode.Text.Length > 0 && txtRegistrationCode.Text.Length < 7)
                 {
-                    string Email = txtEmail.Text.ToString().ToLower();
-                    string RegistrationCode = txtRegistrationCode.Text.ToString().Trim();
-                    string PhoneNumber = txtPhoneNumber.Text.ToString().Trim();
+                    string Email = txtEmail.Text.ToLower();
+                    string RegistrationCode = txtRegistrationCode.Text.Trim();
+                    string PhoneNumber = txtPhoneNumber.Text.Trim();
                     string Name = txtName.Text.ToString();
                     string DeviceKey = Plugin.DeviceInfo.CrossDeviceInfo.Current.Id.ToString();
                     string OSName = Plugin.DeviceInfo.CrossDeviceInfo.Current.Platform.ToString();
