@@ -27,17 +27,17 @@ namespace ElriVia.Views
                 //so sánh
                 if (txtpassnew.Text == txtrepassnew.Text)
                 {
-                    string p1= txtpassold.Text.ToLower();
-                    string p2 = txtpassnew.Text.ToLower();
-                    string p3 = txtrepassnew.Text.ToLower();
+                    string oldPassword = txtpassold.Text.ToLower();
+                    string newPassword = txtpassnew.Text.ToLower();
+                    string repeatPassword = txtrepassnew.Text.ToLower();
 
                     bool newPass = true;
 
                     #region -------PHẦN ĐỔI MẬT KHẨU CHO USER-------
                     int UserId = int.Parse(App.Current.Properties["Customer_ID"] as string);
 
-                    ChangePassService findUserPass = new ChangePassService();
-                    bool checkUpdate = await findUserPass.UpdateUserNewPassword(UserId, newPass,p2, p1);
+                    ChangePassService changePassService = new ChangePassService();
+                    bool checkUpdate = await changePassService.UpdateUserNewPassword(UserId, newPass,newPassword, oldPassword);
 
                     if (checkUpdate == true)
                     {

@@ -21,14 +21,14 @@ namespace ElriVia.Views
 
         async void ButtonRegister_Clicked(object sender, EventArgs e)
         {
-            Register p1 = new Register();
-            await Navigation.PushAsync(p1);
+            Register registerPage = new Register();
+            await Navigation.PushAsync(registerPage);
         }
 
         async void ForgetPass_click(object sender, EventArgs e)
         {
-            ForgetPassPage p1 = new ForgetPassPage();
-            await Navigation.PushAsync(p1);
+            ForgetPassPage forgetPassPage = new ForgetPassPage();
+            await Navigation.PushAsync(forgetPassPage);
         }
 
         async void BackHome_Clicked(object sender, EventArgs e)
