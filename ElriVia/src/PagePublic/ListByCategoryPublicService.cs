@@ -24,8 +24,8 @@ namespace ElriVia.PagePublic
             _client.BaseAddress = new Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result;
-            List<NewsModel> posts = JsonConvert.DeserializeObject<List<NewsModel>>(userlist);
+            var json = response.Content.ReadAsStringAsync().Result;
+            List<NewsModel> posts = JsonConvert.DeserializeObject<List<NewsModel>>(json);
             _data = posts;
             // Take(pageSize) caps the result even if the server returns more. For example,
             // pageSize 10 with 12 items returns only the first 10.

@@ -25,8 +25,8 @@ namespace ElriVia.PagePublic
             _client.BaseAddress = new Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result;
-            List<AllGroupNewsModel> posts = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(userlist);
+            var json = response.Content.ReadAsStringAsync().Result;
+            List<AllGroupNewsModel> posts = JsonConvert.DeserializeObject<List<AllGroupNewsModel>>(json);
             // The last response is kept in the public _data field.
             _data = posts;
             // ToList hands back a copy, so a caller that changes the returned list leaves _data

@@ -27,8 +27,8 @@ namespace ElriVia.PagePublic
             _client.BaseAddress = new Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result;
-            List<NewsModel> posts = JsonConvert.DeserializeObject<List<NewsModel>>(userlist);
+            var json = response.Content.ReadAsStringAsync().Result;
+            List<NewsModel> posts = JsonConvert.DeserializeObject<List<NewsModel>>(json);
             for (int i = 0; i < posts.Count; i++)
             {
                 // Replaces every "t620" in the thumbnail URL with "t230". A null ThumbImage stays

@@ -23,8 +23,8 @@ namespace ElriVia.Services
             var weburl = api_connect + "ApiPublic/GetInfoVersionApp?OSName=" + OSName;
             // Unlike the other public getters, this request sets no Accept header.
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result;
-            List<AppModel> posts = JsonConvert.DeserializeObject<List<AppModel>>(userlist);
+            var json = response.Content.ReadAsStringAsync().Result;
+            List<AppModel> posts = JsonConvert.DeserializeObject<List<AppModel>>(json);
             _data = posts;
             return _data;
 

@@ -23,9 +23,9 @@ namespace ElriVia.Services
             _client.BaseAddress = new System.Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = await response.Content.ReadAsStringAsync();
+            var json = await response.Content.ReadAsStringAsync();
             // If the body is "null" or empty, posts is null and _data becomes null.
-            RegisterModel posts = JsonConvert.DeserializeObject<RegisterModel>(userlist);
+            RegisterModel posts = JsonConvert.DeserializeObject<RegisterModel>(json);
             _data = posts;
             return _data;
 

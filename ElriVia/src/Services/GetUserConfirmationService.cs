@@ -32,9 +32,9 @@ namespace ElriVia.Services
             // Throws HttpRequestException on a non-2xx status, so callers get an exception, never
             // an empty list.
             responseMessages.EnsureSuccessStatusCode();
-            var userlist = await responseMessages.Content.ReadAsStringAsync();
+            var json = await responseMessages.Content.ReadAsStringAsync();
             // A body of "null" yields null.
-            return JsonConvert.DeserializeObject<List<UserInfo>>(userlist);
+            return JsonConvert.DeserializeObject<List<UserInfo>>(json);
         }
     }
 }

@@ -21,13 +21,13 @@ namespace ElriVia.Services
             _client.BaseAddress = new Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result;
-            List<Menus> posts = JsonConvert.DeserializeObject<List<Menus>>(userlist);
+            var json = response.Content.ReadAsStringAsync().Result;
+            List<Menus> posts = JsonConvert.DeserializeObject<List<Menus>>(json);
             // Caches the raw response in menu_public.json under local app data. Each call
             // overwrites the file.
             string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "menu_public.json");
             // The file is written even for a non-2xx body, since the status is never checked.
-            File.WriteAllText(dataPath, userlist);
+            File.WriteAllText(dataPath, json);
             return posts;
         }
     }

@@ -23,8 +23,8 @@ namespace ElriVia.Services
             _client.BaseAddress = new System.Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = response.Content.ReadAsStringAsync().Result;
-            List<Menus> posts = JsonConvert.DeserializeObject<List<Menus>>(userlist);
+            var json = response.Content.ReadAsStringAsync().Result;
+            List<Menus> posts = JsonConvert.DeserializeObject<List<Menus>>(json);
             _data = posts;
             // Returns a copy, so later changes to the caller's list leave _data untouched.
             return _data.ToList();

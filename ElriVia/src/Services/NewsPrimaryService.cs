@@ -25,9 +25,9 @@ namespace ElriVia.Services
             _client.BaseAddress = new System.Uri(weburl);
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             HttpResponseMessage response = await _client.GetAsync(weburl);
-            var userlist = await response.Content.ReadAsStringAsync();
+            var json = await response.Content.ReadAsStringAsync();
             // A body of "null" gives an empty page.
-            List<PrimaryModel> posts = JsonConvert.DeserializeObject<List<PrimaryModel>>(userlist) ?? new List<PrimaryModel>();
+            List<PrimaryModel> posts = JsonConvert.DeserializeObject<List<PrimaryModel>>(json) ?? new List<PrimaryModel>();
             for (int i = 0; i < posts.Count; i++)
             {
                 // Removes only exact runs of three spaces. Six spaces are removed entirely, while
