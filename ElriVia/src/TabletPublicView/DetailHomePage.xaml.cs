@@ -44,14 +44,14 @@ namespace ElriVia.TabletPublicView
             string accessToken = ConfigConnect.PublicConnect();
             using var httpClient = new HttpClient();
             string requestUri = accessToken + "ApiPublic/GetDetailDocument?DocumentID=" + DocumentID;
-            List<NewsModel> varobj;
+            List<NewsModel> model;
             try
             {
                 var response = await httpClient.GetAsync(requestUri);
-                varobj = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result);
+                model = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result);
                 // Only the first element of the response is used. A failed request, an error body
                 // or an empty list ends here with the alert.
-                MylayoutTablet.BindingContext = varobj[0];
+                MylayoutTablet.BindingContext = model[0];
             }
             catch (Exception)
             {
@@ -60,11 +60,11 @@ namespace ElriVia.TabletPublicView
             }
             // Sharing and the feedback e-mail both read uri. Until this line runs, uri is an empty
             // string.
-            uri = varobj[0].LinkShare;
-            Title = varobj[0].TypeName;
+            uri = model[0].LinkShare;
+            Title = model[0].TypeName;
             // Articles come in two forms. Non-null Content is a single HTML body. Otherwise the
             // article is built from Content_block, and that list must then be non-null.
-            if (varobj[0].Content != null)
+            if (model[0].Content != null)
             {
                 stl_webview.IsVisible = true;
                 stl_block.IsVisible = false;
@@ -72,11 +72,10 @@ namespace ElriVia.TabletPublicView
                 // below.
                 if (Application.Current.Properties.ContainsKey("Font_Size"))
                 {
-                    double tinh = Convert.ToDouble(Application.Current.Properties["Font_Size"] as string);
-                    double font_size = tinh;
+                    double font_size = Convert.ToDouble(Application.Current.Properties["Font_Size"] as string);
                     HtmlLabelText webView = new HtmlLabelText
                     {
-                        Html = varobj[0].Content,
+                        Html = model[0].Content,
                         FontFamily = "Roboto",
                         FontSize = font_size,
                         TextColor = Color.Black,
@@ -96,7 +95,7 @@ namespace ElriVia.TabletPublicView
                 {
                     HtmlLabelText webView = new HtmlLabelText
                     {
-                        Html = varobj[0].Content,
+                        Html = model[0].Content,
                         FontFamily = "Roboto",
                         FontSize = 26,
                         TextColor = Color.Black,
@@ -128,18 +127,18 @@ namespace ElriVia.TabletPublicView
                 {
                     font = 24;
                 }   
-                int count = varobj[0].Content_block.Count;
+                int count = model[0].Content_block.Count;
                 for (int i = 0; i < count; i++)
                 {
                     // Each block gets its own Auto row at index i. A block whose type matches none
                     // of the cases below leaves an empty row, with RowSpacing still applied around
                     // it.
                     gridLayout_block.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                    if (varobj[0].Content_block[i].type == "header")
+                    if (model[0].Content_block[i].type == "header")
                     {
                         HtmlLabelText webView = new HtmlLabelText
                         {
-                            Html = varobj[0].Content_block[i].data.text,
+                            Html = model[0].Content_block[i].data.text,
                             FontFamily = "Roboto",
                             FontSize = font+4,
                             TextColor = Color.Black,
@@ -153,11 +152,11 @@ namespace ElriVia.TabletPublicView
                                     webView, 0, i
                                 );
                     }
-                    if (varobj[0].Content_block[i].type == "paragraph")
+                    if (model[0].Content_block[i].type == "paragraph")
                     {
                         HtmlLabelText webView = new HtmlLabelText
                         {
-                            Html = varobj[0].Content_block[i].data.text,
+                            Html = model[0].Content_block[i].data.text,
                             FontFamily = "Roboto",
                             FontSize = font,
                             TextColor = Color.Black,
@@ -170,12 +169,12 @@ namespace ElriVia.TabletPublicView
                                     webView, 0, i
                                 );
                     }
-                    if (varobj[0].Content_block[i].type == "image")
+                    if (model[0].Content_block[i].type == "image")
                     {
-                        string imgae = ConfigConnect.LinkImage();
+                        string linkImage = ConfigConnect.LinkImage();
                         Image img = new Image
                         {
-                            Source = imgae + varobj[0].Content_block[i].data.url,
+                            Source = linkImage + model[0].Content_block[i].data.url,
                         };
                         gridLayout_block.Children.Add(
                                         new StackLayout
@@ -188,12 +187,12 @@ namespace ElriVia.TabletPublicView
                                                     HorizontalOptions = LayoutOptions.FillAndExpand,
                                                     Children =
                                                     {
-                                                        new AspectRatioContainer{ImageToSize = imgae + varobj[0].Content_block[i].data.url,Content=img }
+                                                        new AspectRatioContainer{ImageToSize = linkImage + model[0].Content_block[i].data.url,Content=img }
                                                     }
                                                 },
                                                 new Label
                                                 {
-                                                    Text = varobj[0].Content_block[i].data.caption,
+                                                    Text = model[0].Content_block[i].data.caption,
                                                     FontSize = 18,
                                                     FontAttributes = FontAttributes.Italic,
                                                     HorizontalTextAlignment = TextAlignment.Center,
@@ -203,9 +202,9 @@ namespace ElriVia.TabletPublicView
                                         );
                     }
 
-                    if (varobj[0].Content_block[i].type == "video")
+                    if (model[0].Content_block[i].type == "video")
                     {
-                        string imgae = ConfigConnect.LinkImage();
+                        string linkImage = ConfigConnect.LinkImage();
                         AbsoluteLayout absoluteLayout = new AbsoluteLayout
                         {
                             VerticalOptions=LayoutOptions.FillAndExpand,
@@ -213,7 +212,7 @@ namespace ElriVia.TabletPublicView
                         };
                         Image img = new Image
                         {
-                            Source = imgae + varobj[0].Content_block[i].data.poster,
+                            Source = linkImage + model[0].Content_block[i].data.poster,
                             HeightRequest = 620,
                             Aspect = Aspect.AspectFill,
                         };
@@ -233,7 +232,7 @@ namespace ElriVia.TabletPublicView
                         // The URL is copied into a local for this iteration, so each button opens
                         // its own block's video. The uri declared inside the handler shadows the
                         // page field.
-                        string link_video = varobj[0].Content_block[i].data.url;
+                        string link_video = model[0].Content_block[i].data.url;
                         playButton.Clicked += async (s, e) =>
                         {
                             UriVideoSource uri = new UriVideoSource
@@ -260,7 +259,7 @@ namespace ElriVia.TabletPublicView
                                                 },
                                                 new Label
                                                 {
-                                                    Text = varobj[0].Content_block[i].data.caption,
+                                                    Text = model[0].Content_block[i].data.caption,
                                                     FontSize = 14,
                                                     FontAttributes = FontAttributes.Italic,
                                                     HorizontalTextAlignment = TextAlignment.Center,
@@ -419,20 +418,20 @@ namespace ElriVia.TabletPublicView
             httpClient.BaseAddress = new Uri(requestUri);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             var response = await httpClient.GetAsync(requestUri);
-            List<NewsModel> varobj = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result);
+            List<NewsModel> model = JsonConvert.DeserializeObject<List<NewsModel>>(response.Content.ReadAsStringAsync().Result);
             int sl = 0;
             // Starts at index 2, so the first two items of the latest-news page are never shown as
             // related. The current article is skipped too. sl counts added items and the loop
             // breaks once sl reaches 4. For example, with 10 items and none matching DocumentID,
             // items 2 to 5 are added.
-            for (int i = 2; i < varobj.Count; i++)
+            for (int i = 2; i < model.Count; i++)
             {
-                if (varobj[i].DocumentID != DocumentID)
+                if (model[i].DocumentID != DocumentID)
                 {
                     // Swaps the "t620" part of the thumbnail path for "t230" before binding. Items
                     // whose path lacks "t620" are left unchanged.
-                    varobj[i].ThumbImage = varobj[i].ThumbImage.Replace("t620","t230");
-                    _data.Add(varobj[i]);
+                    model[i].ThumbImage = model[i].ThumbImage.Replace("t620","t230");
+                    _data.Add(model[i]);
                     sl++;
                     if (sl > 3)
                     {
