@@ -102,27 +102,27 @@ namespace ElriVia.Views
 
             mainGrid.Children.Add(labelRow);
 
-            var stack = new StackLayout { Orientation = StackOrientation.Vertical, Margin = new Thickness(0, 5, 0, 5) };
-            var stack1 = new StackLayout { Orientation = StackOrientation.Vertical };
+            var outerStack = new StackLayout { Orientation = StackOrientation.Vertical, Margin = new Thickness(0, 5, 0, 5) };
+            var innerStack = new StackLayout { Orientation = StackOrientation.Vertical };
 
-            stack1.Children.Add(mainGrid);
-            stack.Children.Add(stack1);
+            innerStack.Children.Add(mainGrid);
+            outerStack.Children.Add(innerStack);
 
-            return new ViewCell { View = stack };
+            return new ViewCell { View = outerStack };
         }
 
         void TapGestureRecognizer_Video(object sender, System.EventArgs e)
         {
             var view = (BindableObject)sender;
-            var obj = view.BindingContext;
+            var item = view.BindingContext;
             // A tap on a cell without a bound item does nothing.
-            if (obj != null)
+            if (item != null)
             {
                 // HomeUrl is read by name through reflection, so every bound item type needs a
                 // public HomeUrl property. Otherwise GetProperty returns null and the call throws.
-                var image = obj.GetType().GetProperty("HomeUrl").GetValue(obj, null);
+                var homeUrl = item.GetType().GetProperty("HomeUrl").GetValue(item, null);
                 // The video plays on its own page, as on the public home.
-                Navigation.PushAsync(new ViewsNews.PlayVideoPage(new Xam.Forms.VideoPlayer.UriVideoSource { Uri = image.ToString() }));
+                Navigation.PushAsync(new ViewsNews.PlayVideoPage(new Xam.Forms.VideoPlayer.UriVideoSource { Uri = homeUrl.ToString() }));
             }
         }
     }
