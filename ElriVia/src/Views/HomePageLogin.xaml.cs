@@ -29,7 +29,7 @@ namespace ElriVia.Views
             string strList = "";
 
             LoadMenuService loadMenuService = new LoadMenuService();
-            List<Menus> listMenu = await loadMenuService.LoadDataMenu(Convert.ToInt32(cus));
+            List<Menus> listMenu = await loadMenuService.LoadDataMenu(cus);
             string listId = "";
             for (int i = 0; i < listMenu.Count; i++)
             {
@@ -44,7 +44,7 @@ namespace ElriVia.Views
             else
             {
                 // Drops the trailing comma, so ids 3 and 7 become "3,7".
-                strList = (listId).ToString().TrimEnd(',');
+                strList = listId.TrimEnd(',');
             }
           
 

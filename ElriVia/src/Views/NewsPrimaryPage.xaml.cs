@@ -98,7 +98,7 @@ namespace ElriVia.Views
                 string[] _Date = item.PublishedDate.Split('/');
                 // PublishedDate is split on '/' and its first two parts are swapped, e.g.
                 // "25/12/2020" becomes "12/25/2020", matching Timeview's month-first order.
-                var ViewDate = (_Date[1] + "/" + _Date[0] + "/" + _Date[2]).ToString();
+                var ViewDate = _Date[1] + "/" + _Date[0] + "/" + _Date[2];
                 var _Category_ParentID = item.Category_ParentID;
                 // Customer_ID and RegistrationCode are stored as strings in the app properties;
                 // the id is parsed to an int here.

@@ -61,7 +61,7 @@ namespace ElriVia.Views
                     string r = Application.Current.Properties["Customer_ID"] as string;
                     var cus = int.Parse(r);
                     LoadMenuService service = new LoadMenuService();
-                    var ms = await service.LoadDataMenu(Convert.ToInt32(cus));
+                    var ms = await service.LoadDataMenu(cus);
                     string temp = "";
                     for (int i = 0; i < ms.Count; i++)
                     {
@@ -76,7 +76,7 @@ namespace ElriVia.Views
                     }
                     else
                     {
-                        _Cate = temp.ToString().TrimEnd(',');
+                        _Cate = temp.TrimEnd(',');
                     }
                     sm = new SearchViewModel(cus, _Cate, title, fd, td);
                     BindingContext = sm;
