@@ -87,20 +87,20 @@ namespace ElriVia.Views
                 // The value is always one of "18", "20", "22" or "24", since ChoiceFont_Activated
                 // writes only those.
                 var size = Convert.ToDouble(font);
-                int _length = 0;
+                int bodyIndex = 0;
                 // With more than one item, the first body shown is Items[1], which is the first
                 // related item. Otherwise it is Items[0]'s own content.
                 if (Items.Count > 1)
                 {
-                    _length = 1;
+                    bodyIndex = 1;
                 }
                 else
                 {
-                    _length = 0;
+                    bodyIndex = 0;
                 }
                 var htmlLabel = new HtmlLabelText
                 {
-                    Html = Items[_length].Content,
+                    Html = Items[bodyIndex].Content,
                     FontFamily = "Roboto",
                     FontSize = size + _fontsize,
                     TextColor = Color.Black,
@@ -115,14 +115,13 @@ namespace ElriVia.Views
                 activity.IsVisible = false;
                 Title = Items[0].ChannelName;
 
-                int _count1 = Items.Count;
                 gridLayout.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
               
                 // Related titles start at index 1, so grid row i holds Items[i + 1]. For example,
                 // 4 items give rows 0 to 2 with the titles of items 1 to 3. The loop stops after
                 // Count - 1 labels.
                 int k = 1;
-                for (int i = 0; i < _count1; i++)
+                for (int i = 0; i < _count; i++)
                 {
                     if (k >= Items.Count)
                     {
@@ -191,18 +190,18 @@ namespace ElriVia.Views
                 
                 // 18 is the default when no size has been saved, which matches the "Nhỏ" choice.
                 int _size = 18;
-                int _length = 0;
+                int bodyIndex = 0;
                 if (Items.Count > 1)
                 {
-                    _length = 1;
+                    bodyIndex = 1;
                 }
                 else
                 {
-                    _length = 0;
+                    bodyIndex = 0;
                 }
                 var htmlLabel = new HtmlLabelText
                 {
-                    Html = Items[_length].Content,
+                    Html = Items[bodyIndex].Content,
                     FontFamily = "Roboto",
                     FontSize = _size + _fontsize,
                     TextColor = Color.Black,
@@ -217,13 +216,12 @@ namespace ElriVia.Views
                 activity.IsVisible = false;
                 Title = Items[0].ChannelName;
 
-                int _count1 = Items.Count;
                     // This branch adds one row definition with default settings, while the
                     // saved-size branch uses Auto. Rows beyond the first are created implicitly by
                     // Children.Add.
                     gridLayout.RowDefinitions.Add(new RowDefinition { });
                 int k = 1;
-                for (int i = 0; i < _count1; i++)
+                for (int i = 0; i < _count; i++)
                 {
                     if (k >= Items.Count)
                     {
